@@ -1,0 +1,11 @@
+/// <summary>
+/// Const values are copied into calling code, so changing one requires recompiling callers.
+/// </summary>
+public static class GPGSIds {
+    public const string achievement_5 = "YOUR_ACHIEVEMENT_5_ID";
+    public const string leaderboard_xp_ = "YOUR_LEADERBOARD_XP_ID";
+    public const string achievement_1 = "YOUR_ACHIEVEMENT_1_ID";
+    public const string achievement_2 = "YOUR_ACHIEVEMENT_2_ID";
+    public const string achievement_3 = "YOUR_ACHIEVEMENT_3_ID";
+    public const string achievement_4 = "YOUR_ACHIEVEMENT_4_ID";
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Solleren {
+    public class UIAnimationController : MonoBehaviour {
+        [SerializeField]
+        private UIAnimationType UIAnimationTypes;
+        [SerializeField]
+        private RawImage TargetRawImage;
+
+        /// <summary>
+        /// Static, so every instance shares one offset and advances it once per instance each
+        /// frame.
+        /// </summary>
+        private static float _RotateTime = 0;
+
+        void Update() {
+            _RotateTime += Time.deltaTime;
+            // Keeps the offset in [0, 1); the texture wraps, so the scroll looks continuous.
+            if (_RotateTime >= 1) _RotateTime--;
+            TargetRawImage.uvRect = new Rect(_RotateTime, 0, TargetRawImage.uvRect.width, TargetRawImage.uvRect.height);
+        }
+
+        private enum UIAnimationType {
+            ELECTRIC
+        }
+    }
+}
