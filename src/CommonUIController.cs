@@ -102,7 +102,7 @@ namespace Solleren
         /// <param name="time"> アニメーション時間 </param>
         /// <param name="delay"> アニメーション遅延時間 </param>
         /// <param name="callBack"> コールバック </param>
-        public void OnShowCommonUIs(CommonUIController.CommonUIType commonUIType, bool onAnimation, float time, float delay, Action callBack = null)
+        public void OnShowCommonUIs(CommonUIController.CommonUIType commonUIType, bool onAnimation, float time = 0.5f, float delay = 0f, Action callBack = null)
         {
             //プロパティ
             Hashtable args = new Hashtable();
@@ -240,7 +240,7 @@ namespace Solleren
         /// <param name="onAnimation"> アニメーションを行うか </param>
         /// <param name="time"> アニメーション時間 </param>
         /// <param name="callBack"> コールバック </param>
-        public void OnHideCommonUIs(CommonUIController.CommonUIType commonUIType, bool onAnimation, float time = 1f, Action callBack = null)
+        public void OnHideCommonUIs(CommonUIController.CommonUIType commonUIType, bool onAnimation = true, float time = 1f, Action callBack = null)
         {
             //プロパティ
             Hashtable args = new Hashtable();

@@ -55,7 +55,7 @@ namespace Solleren
         /// </summary>
         /// <param name="gameEvent">ゲームイベント</param>
         /// <param name="animType">UIアニメーションタイプ</param>
-        public void OnSwitchEvent(GameEvent gameEvent, UIManager.SwitchAnimationType animType) {
+        public void OnSwitchEvent(GameEvent gameEvent, UIManager.SwitchAnimationType animType = UIManager.SwitchAnimationType.NONE) {
             // Switching to the event that is already current does not push a duplicate entry. The
             // UI is still switched again, which OnBackEvent relies on.
             if(CurrentGameEvent != gameEvent) {

@@ -392,7 +392,7 @@ namespace Solleren
         public void OnInit()
         {
             //* called other manager cannot be initialized yet
-            if (BaseManagerBehaviour<GameManager>.Instance.CurrentGameEvent == GameEvent.TITLE && (BaseManagerBehaviour<GameManager>.Instance.GameEventHistory[1] == GameEvent.TUTORIAL_TALK || BaseManagerBehaviour<GameManager>.Instance.GameEventHistory[1] == GameEvent.NONE))
+            if (BaseManagerBehaviour<GameManager>.Instance.CurrentGameEvent == GameEvent.TITLE && (BaseManagerBehaviour<GameManager>.Instance.GameEventHistory[1] == GameEvent.TUTORIAL_TALK || BaseManagerBehaviour<GameManager>.Instance.GameEventHistory[1] == GameEvent.AWAKE))
             {
                 BaseManagerBehaviour<SoundManager>.Instance.OnPlay(SoundManager.MusicType.TITLE);
 

@@ -222,7 +222,7 @@ namespace Solleren
         /// Builds a string from text keys. "\n" adds a line break, and each "{}" becomes a numbered
         /// placeholder. For example, {"A","{}","B","{}"} becomes A{0}B{1}, ready for string.Format.
         /// </summary>
-        public string OnLocalizeText(string[] keys) {
+        public string OnLocalizeText(params string[] keys) {
             int index = 0;
             string localLanguage = String.Empty;
             for(int i = 0; i < keys.Length; ++i) {

@@ -810,7 +810,7 @@ namespace Solleren
 
                 nameString = exItem.Name;
 
-                if (exItem.Type == StoreManager.ExItemType.EXP_UP_RATIO)
+                if (exItem.Type == StoreManager.ExItemType.XP_UP_RATIO)
                 {
                     descriptionString = BaseManagerBehaviour<LoadManager>.Instance.OnLocalizeText("ExImteXpUpRatioDescription").Replace("{0}", exItem.Value.ToString());
                 }

@@ -62,11 +62,11 @@ namespace Solleren
 		{
 			get
 			{
-				if(BaseManagerBehaviour<GameManager>.Instance.CurrentGameEvent == GameEvent.NONE) return true;
+				if(BaseManagerBehaviour<GameManager>.Instance.CurrentGameEvent == GameEvent.AWAKE) return true;
 				// GameEventHistory[1] is read as the event before the current one, so this needs
 				// at least two entries.
-				if(BaseManagerBehaviour<GameManager>.Instance.CurrentGameEvent == GameEvent.CONNECTING && BaseManagerBehaviour<GameManager>.Instance.GameEventHistory[1] == GameEvent.NONE) return true;
-				if(BaseManagerBehaviour<GameManager>.Instance.CurrentGameEvent == GameEvent.CONNECTING && BaseManagerBehaviour<GameManager>.Instance.GameEventHistory[1] == GameEvent.CONNECTED && BaseManagerBehaviour<GameManager>.Instance.GameEventHistory[2] == GameEvent.NONE) return true;
+				if(BaseManagerBehaviour<GameManager>.Instance.CurrentGameEvent == GameEvent.CONNECTING && BaseManagerBehaviour<GameManager>.Instance.GameEventHistory[1] == GameEvent.AWAKE) return true;
+				if(BaseManagerBehaviour<GameManager>.Instance.CurrentGameEvent == GameEvent.CONNECTING && BaseManagerBehaviour<GameManager>.Instance.GameEventHistory[1] == GameEvent.CONNECTED && BaseManagerBehaviour<GameManager>.Instance.GameEventHistory[2] == GameEvent.AWAKE) return true;
 
 				return false;
 			}

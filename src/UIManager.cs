@@ -293,7 +293,7 @@ namespace Solleren
                         // 3-second timeout with a script error.
                         UIManager.Instance.IsSwitchUICompleted = true;
                     }
-                    else if(GameManager.Instance.CurrentGameEvent == GameEvent.INIT)
+                    else if(GameManager.Instance.CurrentGameEvent == GameEvent.AWAKE)
                     {
                         UIManager.Instance.OnSwitchUIEndedCallback(delegate
                         {
@@ -857,7 +857,7 @@ namespace Solleren
             }
         }
 
-        public void OnClickButtonAnimation(Action action, Button targetButton, float scale, float time = 0.2f)
+        public void OnClickButtonAnimation(Action action, Button targetButton, float scale = 1.5f, float time = 0.2f)
         {
             // SE
             SoundManager.Instance.OnPlay(SoundManager.SEType.BUTTON);

@@ -1,0 +1,152 @@
+// Stand-in for Unity's 2D physics and camera as the game uses them: colliders, Rigidbody2D position,
+// Camera.ScreenPointToRay and Physics2D.Raycast. There is no simulation; a raycast hit-tests the
+// enabled 2D colliders on the layer mask at the ray's origin. World units are screen pixels: the
+// host places the canvas so that a point of the canvas sits at the same screen pixel.
+using System;
+
+namespace UnityEngine
+{
+    public class Collider2D : Behaviour
+    {
+        public bool isTrigger { get; set; }
+        public Vector2 offset { get; set; }
+        public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
+
+        public virtual bool OverlapPoint(Vector2 point) => false;
+
+        protected Vector2 WorldCenter => transform.TransformPoint(offset);
+
+        protected float WorldScale
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return Math.Max(Math.Abs(s.x), Math.Abs(s.y));
+            }
+        }
+    }
+
+    public class CircleCollider2D : Collider2D
+    {
+        public float radius { get; set; } = 0.5f;
+
+        public override bool OverlapPoint(Vector2 point) => Vector2.Distance(point, WorldCenter) <= radius * WorldScale;
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size { get; set; } = Vector2.one;
+
+        public override bool OverlapPoint(Vector2 point)
+        {
+            Vector3 s = transform.lossyScale;
+            Vector2 d = point - WorldCenter;
+            return Math.Abs(d.x) <= size.x * Math.Abs(s.x) / 2f && Math.Abs(d.y) <= size.y * Math.Abs(s.y) / 2f;
+        }
+    }
+
+    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+
+    public class Rigidbody2D : Component
+    {
+        public Vector2 position
+        {
+            get { return transform.position; }
+            set { Vector3 p = transform.position; transform.position = new Vector3(value.x, value.y, p.z); }
+        }
+
+        public Vector2 velocity { get; set; }
+        public float gravityScale { get; set; } = 1f;
+        public bool isKinematic { get; set; }
+        public bool simulated { get; set; } = true;
+        public RigidbodyType2D bodyType { get; set; }
+
+        public void MovePosition(Vector2 position) { this.position = position; }
+    }
+
+    public struct RaycastHit2D
+    {
+        public Collider2D collider { get; internal set; }
+        public Transform transform => collider != null ? collider.transform : null;
+        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
+        public Vector2 point { get; internal set; }
+        public float distance => 0f;
+
+        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
+    }
+
+    public static class Physics2D
+    {
+        public const int DefaultRaycastLayers = -5;
+
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
+
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, DefaultRaycastLayers);
+
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
+        {
+            Collider2D c = OverlapPoint(origin, layerMask);
+            return new RaycastHit2D { collider = c, point = origin };
+        }
+
+        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
+        {
+            foreach (GameObject go in Engine.SceneObjects())
+            {
+                if ((layerMask & (1 << go.layer)) == 0 || !go.activeInHierarchy)
+                    continue;
+                foreach (Collider2D c in go.GetComponents<Collider2D>())
+                {
+                    if (c.enabled && c.OverlapPoint(point))
+                        return c;
+                }
+            }
+            return null;
+        }
+    }
+
+    public struct Ray
+    {
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            this.origin = origin;
+            this.direction = direction.normalized;
+        }
+
+        public Vector3 origin { get; set; }
+        public Vector3 direction { get; set; }
+        public Vector3 GetPoint(float distance) => origin + direction * distance;
+    }
+
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+    public class Camera : Behaviour
+    {
+        /// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
+        public static Camera main
+        {
+            get
+            {
+                foreach (GameObject go in GameObject.FindGameObjectsWithTag("MainCamera"))
+                {
+                    Camera c = go.GetComponent<Camera>();
+                    if (c != null && c.enabled)
+                        return c;
+                }
+                return null;
+            }
+        }
+
+        public bool orthographic { get; set; } = true;
+        public float orthographicSize { get; set; } = 5f;
+        public float fieldOfView { get; set; } = 60f;
+        public float depth { get; set; }
+        public Color backgroundColor { get; set; }
+        public CameraClearFlags clearFlags { get; set; }
+        public int cullingMask { get; set; } = -1;
+
+        public Ray ScreenPointToRay(Vector3 position) => new Ray(new Vector3(position.x, position.y, transform.position.z), Vector3.forward);
+        public Vector3 WorldToScreenPoint(Vector3 position) => new Vector3(position.x, position.y, position.z - transform.position.z);
+        public Vector3 ScreenToWorldPoint(Vector3 position) => new Vector3(position.x, position.y, position.z + transform.position.z);
+    }
+}

@@ -1,0 +1,49 @@
+// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent listener lists.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public abstract class UnityEventBase
+    {
+        public abstract int GetPersistentEventCount();
+    }
+
+    public class UnityEvent : UnityEventBase
+    {
+        readonly List<UnityAction> m_Listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) => m_Listeners.Add(call);
+        public void RemoveListener(UnityAction call) => m_Listeners.Remove(call);
+        public void RemoveAllListeners() => m_Listeners.Clear();
+        public override int GetPersistentEventCount() => 0;
+
+        /// <summary>The listeners added in code (stand-in only, so the host can tell a wired button).</summary>
+        public int ListenerCount => m_Listeners.Count;
+
+        public void Invoke()
+        {
+            foreach (UnityAction call in m_Listeners.ToArray())
+                Engine.Guard(() => call());
+        }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<UnityAction<T0>> m_Listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call) => m_Listeners.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => m_Listeners.Remove(call);
+        public void RemoveAllListeners() => m_Listeners.Clear();
+        public override int GetPersistentEventCount() => 0;
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in m_Listeners.ToArray())
+                Engine.Guard(() => call(arg0));
+        }
+    }
+}
