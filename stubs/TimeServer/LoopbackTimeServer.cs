@@ -135,6 +135,7 @@ namespace TimeServer
             }
 
             string path = parts[1];
+            UnityEngine.Debug.Log("[TimeServer] GET " + path);
             if (path.StartsWith("/actualtime.cgi", StringComparison.Ordinal))
             {
                 long microseconds = (DateTime.UtcNow - DateTime.UnixEpoch).Ticks / 10;

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>J1 start-up and J2 no network, through the host.</summary>
+    public class StartUpTests
+    {
+        [Fact]
+        public void FirstLaunchConnectsThenTypesTheTutorialTalk()
+        {
+            HostRun run = HostRun.Start("wait 0.6\nscreen\nwait 7\nscreen\nquit\n");
+            List<string> screens = run.Screens;
+
+            Assert.Contains("event CONNECTING", screens[0]);
+            Assert.Contains("ConnectingUIParent/DrowText: Lo", screens[0]);
+            Assert.Contains("[TimeServer] GET /actualtime.cgi", run.Output);
+            Assert.Contains("event TUTORIAL_TALK", screens[1]);
+            Assert.Contains("DrowText: Welcome! This is where your journey starts.", screens[1]);
+            Assert.Contains("audio MusicAS: Music TALK", screens[1]);
+        }
+
+        [Fact]
+        public void LaterLaunchCreditsTheOfflineTimeAndShowsTheTitle()
+        {
+            var saved = new Dictionary<string, string>(HostRun.TutorialDone)
+            {
+                { "skmglc", "0" },
+                { "skqt", DateTime.Now.AddHours(-1).Ticks.ToString() },
+            };
+            HostRun run = HostRun.Start("wait 6\nscreen\nquit\n", saved);
+
+            Assert.Contains("event TITLE", run.Screens.Last());
+            // An hour away refills two mini-game lives (one each 30 minutes).
+            Assert.Equal(2, run.Int("skmglc"));
+        }
+
+        [Fact]
+        public void WithoutNetworkTheErrorDialogRetriesTheConnection()
+        {
+            var closedPort = new Dictionary<string, string> { { "GAME_WWW_HOST", "http://127.0.0.1:9" } };
+            string retry = string.Concat(Enumerable.Repeat("wait 0.2\nscreen\n", 10));
+            HostRun run = HostRun.Start("wait 6\nscreen\ntap YesButton\n" + retry + "quit\n", settings: closedPort);
+            List<string> screens = run.Screens;
+
+            Assert.Contains("event DIALOG_NETWORK_ERROR", screens[0]);
+            Assert.Contains("DialogUIParent/DrowText: Could not connect.", screens[0]);
+            Assert.Contains("button YesButton", screens[0]);
+            Assert.DoesNotContain("[TimeServer]", run.Output);
+            // The button takes the game back to connecting, which types "Loading" again.
+            Assert.Contains(screens.Skip(1), s => s.Contains("ConnectingUIParent/DrowText: Load"));
+        }
+    }
+}
