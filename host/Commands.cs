@@ -79,13 +79,20 @@ namespace Host
             }
         }
 
-        /// <summary>On screen: active, and not scaled away.</summary>
+        /// <summary>On screen: active, enabled, not scaled away and not moved off the screen.</summary>
         static bool Shown(Component c)
         {
-            if (c == null || !c.gameObject.activeInHierarchy)
+            if (c == null || !c.gameObject.activeInHierarchy || (c is Behaviour b && !b.enabled))
                 return false;
             Vector3 scale = c.transform.lossyScale;
-            return scale.x != 0f && scale.y != 0f && (!(c is Behaviour b) || b.enabled);
+            if (scale.x == 0f || scale.y == 0f)
+                return false;
+            if (!(c.transform is RectTransform rt))
+                return true;
+            var corners = new Vector3[4];
+            rt.GetWorldCorners(corners);
+            float minX = corners.Min(p => p.x), maxX = corners.Max(p => p.x), minY = corners.Min(p => p.y), maxY = corners.Max(p => p.y);
+            return maxX > 0f && minX < Screen.width && maxY > 0f && minY < Screen.height;
         }
 
         static IEnumerable<T> All<T>() where T : Component
