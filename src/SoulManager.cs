@@ -57,6 +57,7 @@ namespace Solleren
                 case SoulAnimationType.ENEMY_TO_XP: valueText = (int)(EnemyManager.Enemies [respawnTransform.gameObject.name].GrantXp * ((float)GameManager.Instance.CurrentXpUpRatio / 100f)); break;
                 case SoulAnimationType.PLAYER_TO_COUNT: valueText = PlayerManager.CurrentTouchCount; break;
                 case SoulAnimationType.PLAYER_TO_BUILD: valueText = 0; break;
+                case SoulAnimationType.ENEMY_TO_COIN: valueText = 3; break;
                 default: break;
             }
 
