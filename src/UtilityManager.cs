@@ -52,6 +52,8 @@ namespace Solleren
 
         private IEnumerator Start()
         {
+            AndroidCallBackSuccess = OnSNSSuccessComplete;
+            AndroidCallBackFailure = OnSNSFailureComplete;
             yield break;
         }
 
