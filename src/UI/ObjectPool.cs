@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
 using UnityEngine.Events;
 
 namespace Solleren.UI
@@ -32,21 +31,8 @@ namespace Solleren.UI
             return element;
         }
 
-        /// <summary>
-        /// An object already in the pool is refused with an error, so no object is ever handed
-        /// out twice at once.
-        /// </summary>
         public void Release(T element)
         {
-            foreach (T pooled in m_Stack)
-            {
-                if (ReferenceEquals(pooled, element))
-                {
-                    Debug.LogError("ObjectPool: the object is already released to the pool.");
-                    return;
-                }
-            }
-
             if (m_ActionOnRelease != null)
                 m_ActionOnRelease(element);
             m_Stack.Push(element);
