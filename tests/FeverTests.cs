@@ -13,7 +13,7 @@ namespace Game.Tests
             var saved = new Dictionary<string, string>(HostRun.TutorialDone) { { "skflc", "0" }, { "skfat", "5" } };
             string commands = "wait 8\ntap ScreenTapButton\nwait 6\n"
                 + "tap HomeUIController.OnClickFever\nwait 3\nscreen\ntap YesButton\nwait 3\nscreen\n"
-                + "tap HomeUIController.OnClickFever\nwait 1\nscreen\nwait 8\n"
+                + "tap HomeUIController.OnClickFever\nwait 1\nscreen\nwait 2\nscreen\nwait 6\n"
                 + "tap HomeUIController.OnClickFever\nwait 3\nscreen\ntap YesButton\nwait 3\nscreen\nquit\n";
 
             HostRun run = HostRun.Start(commands, saved);
@@ -27,12 +27,13 @@ namespace Game.Tests
             Assert.Contains("FeverBatchImage/Count: 1", screens[1]);
             // The life starts the fever; its enemies come far past the builder's cap of 10.
             Assert.Contains("event FEVER", screens[2]);
+            Assert.Contains("audio MusicAS: Music FEVER", screens[3]);
             Assert.True(run.Int("skcec") > 10, run.Output);
             // Once it has ended the button opens the dialog again, now counting down (a video
             // was just watched), and its button goes home.
-            Assert.Contains("event DIALOG_FEVER_PREPARE", screens[3]);
-            Assert.Contains("DrowText: Next life in 29:", screens[3]);
-            Assert.Contains("event HOME", screens[4]);
+            Assert.Contains("event DIALOG_FEVER_PREPARE", screens[4]);
+            Assert.Contains("DrowText: Next life in 29:", screens[4]);
+            Assert.Contains("event HOME", screens[5]);
             Assert.Equal(0, run.Int("skflc"));
         }
     }
