@@ -34,6 +34,7 @@ namespace Game.Tests
             Assert.Contains("event DIALOG_COIN_PRESENT", screens[4]);
             Assert.Contains("DrowText: Don't give up! Here are 10 coins.", screens[4]);
             Assert.Contains("event HOME", screens[5]);
+            Assert.Equal(10, run.Int("skcc"));
             Assert.Equal(0, run.Int("skcx"));
             Assert.Equal(120, run.Int("skcxur"));
             Assert.Equal("True", run.Saved["enemy1skibw"]);
