@@ -39,6 +39,10 @@ namespace Game.Tests
                 UseShellExecute = false,
                 WorkingDirectory = AppContext.BaseDirectory,
             };
+            // Settings come only from the test: none leaks in from this process (the in-process
+            // scene sets its own).
+            info.Environment.Remove("GAME_WWW_HOST");
+            info.Environment.Remove("GAME_RANDOM_SEED");
             info.Environment["GAME_DATA_PATH"] = run.DataPath;
             foreach (KeyValuePair<string, string> setting in settings ?? new Dictionary<string, string>())
                 info.Environment[setting.Key] = setting.Value;
