@@ -6,19 +6,11 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The saved states and the way to HOME that the tests of J14 to J18 start from.</summary>
+    /// <summary>The way to HOME that the tests of J14 to J18 start from.</summary>
     static class Extras1
     {
         /// <summary>From the title to HOME, then the Other buttons opened.</summary>
         public const string HomeOthersOpen = "wait 7.5\ntap ScreenTapButton\nwait 6\ntap HomeUIController.OnClickOther\nwait 1\n";
-
-        public static Dictionary<string, string> Saved(params string[] pairs)
-        {
-            var saved = new Dictionary<string, string>(HostRun.TutorialDone);
-            for (int i = 0; i < pairs.Length; i += 2)
-                saved[pairs[i]] = pairs[i + 1];
-            return saved;
-        }
     }
 
     /// <summary>J14 books: the owned characters' pages and the loss list.</summary>
@@ -27,7 +19,7 @@ namespace Game.Tests
         [Fact]
         public void TheBooksPageThroughOwnedCharactersAndTellTheLosses()
         {
-            var saved = Extras1.Saved("skcx", "150", "miniGame2", "True", "enemy1skis", "True", "enemy1skibw", "True");
+            var saved = HostRun.After("skcx", "150", "miniGame2", "True", "enemy1skis", "True", "enemy1skibw", "True");
             HostRun run = HostRun.Start(Extras1.HomeOthersOpen + "tap HomeUIController.OnClickBooks\nwait 4\nscreen\n" +
                 "tap BooksUIController.OnClicknChracterScrollNext\nwait 3\nscreen\n" +
                 // The loss list: the second mini-game, then the first enemy (after the four mini-games).
@@ -56,7 +48,7 @@ namespace Game.Tests
         [Fact]
         public void ATwitterShareSendsTheScreenshotAndAddsTheDaysFeverLife()
         {
-            HostRun run = HostRun.Start(ShareTwiceFromCamera, Extras1.Saved());
+            HostRun run = HostRun.Start(ShareTwiceFromCamera, HostRun.After());
             List<string> screens = run.Screens;
 
             Assert.Contains("event CAMERA", screens[0]);
@@ -77,7 +69,7 @@ namespace Game.Tests
             string data = Path.Combine(Path.GetTempPath(), "game-host-" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(data);
             File.WriteAllText(Path.Combine(data, "share"), "");
-            File.WriteAllLines(Path.Combine(data, "PlayerPrefs.txt"), Extras1.Saved().Select(p => p.Key + "=" + p.Value));
+            File.WriteAllLines(Path.Combine(data, "PlayerPrefs.txt"), HostRun.After().Select(p => p.Key + "=" + p.Value));
             HostRun run = HostRun.Start(ShareTwiceFromCamera, settings: new Dictionary<string, string> { { "GAME_DATA_PATH", data } });
 
             Assert.Contains("[Share] TWITTER failed", run.Output);
@@ -93,7 +85,7 @@ namespace Game.Tests
         public void TheFooterSharesToTwitterAndLineAndComesBack()
         {
             // One enemy's XP short of the second character.
-            var saved = Extras1.Saved("skcx", "95", "skcec", "3", "enemy1skis", "True");
+            var saved = HostRun.After("skcx", "95", "skcec", "3", "enemy1skis", "True");
             string touches = string.Concat(Enumerable.Repeat("touch enemy1\nwait 0.4\n", 3));
             HostRun run = HostRun.Start("wait 7.5\ntap ScreenTapButton\nwait 8\n" + touches + "wait 10\ntap ScreenTapButton\nwait 5\n" +
                 "tap CommonUIController.OnClickTwitter\nwait 3\nscreen\ntap CommonUIController.OnClickLINE\nwait 3\nscreen\nquit\n", saved);
@@ -115,7 +107,7 @@ namespace Game.Tests
         [Fact]
         public void RankingSignsInReportsTheXpAndShowsTheBoardEachTap()
         {
-            HostRun run = HostRun.Start(Extras1.HomeOthersOpen + "tap HomeUIController.OnClickRanking\nwait 1\ntap HomeUIController.OnClickRanking\nwait 1\nquit\n", Extras1.Saved("skcx", "42"));
+            HostRun run = HostRun.Start(Extras1.HomeOthersOpen + "tap HomeUIController.OnClickRanking\nwait 1\ntap HomeUIController.OnClickRanking\nwait 1\nquit\n", HostRun.After("skcx", "42"));
 
             Assert.Single(Regex.Matches(run.Output, @"\[Leaderboard\] local user signed in"));
             Assert.Equal(2, Regex.Matches(run.Output, @"\[Leaderboard\] YOUR_LEADERBOARD_ID: 42").Count);
@@ -131,7 +123,7 @@ namespace Game.Tests
         {
             HostRun run = HostRun.Start(Extras1.HomeOthersOpen + "tap HomeUIController.OnClickSetting\nwait 4\nscreen\n" +
                 "tap SettingUIController.OnClickSound\nwait 1\nscreen\ntap SettingUIController.OnClickAppReview\nwait 1\n" +
-                "tap SettingUIController.OnClickTwitter\nwait 1\nquit\n", Extras1.Saved());
+                "tap SettingUIController.OnClickTwitter\nwait 1\nquit\n", HostRun.After());
             List<string> screens = run.Screens;
 
             Assert.Contains("SoundButtonText: BGM/SE : OFF", screens[0]);

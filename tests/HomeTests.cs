@@ -7,18 +7,10 @@ namespace Game.Tests
     /// <summary>J4 the title, J5 the home screen and J6 the evolve, through the host.</summary>
     public class HomeTests
     {
-        static Dictionary<string, string> After(params (string Key, string Value)[] values)
-        {
-            var saved = new Dictionary<string, string>(HostRun.TutorialDone);
-            foreach (var (key, value) in values)
-                saved[key] = value;
-            return saved;
-        }
-
         [Fact]
         public void TheTitleShowsItsCarouselAndItsStartTapGoesHome()
         {
-            HostRun run = HostRun.Start("wait 8\nscreen\ntap ScreenTapButton\nwait 5\nscreen\nquit\n", After());
+            HostRun run = HostRun.Start("wait 8\nscreen\ntap ScreenTapButton\nwait 5\nscreen\nquit\n", HostRun.After());
             List<string> screens = run.Screens;
 
             Assert.Contains("event TITLE", screens[0]);
@@ -37,7 +29,7 @@ namespace Game.Tests
             var seed = new Dictionary<string, string> { { "GAME_RANDOM_SEED", "2" } };
             HostRun run = HostRun.Start(
                 "wait 8\ntap ScreenTapButton\nwait 6\ntouch EnemyGold\nwait 0.5\ntouch enemy1\nwait 3\nscreen\nwait 9\nquit\n",
-                After(("skcec", "10"), ("skmglc", "2"), ("skflc", "1")), seed);
+                HostRun.After("skcec", "10", "skmglc", "2", "skflc", "1"), seed);
             string home = run.Screens.Last();
 
             Assert.Contains("CoinValueText: 3", home);
@@ -57,7 +49,7 @@ namespace Game.Tests
             HostRun run = HostRun.Start(
                 "wait 8\ntap ScreenTapButton\nwait 6\ntouch enemy1\nwait 4\nscreen\nwait 12\nscreen\ntap ScreenTapButton\nwait 6\nscreen\n" +
                 "tap CommonUIController.OnClickBack\nwait 4\n" + talk + "wait 5\nscreen\nquit\n",
-                After(("skcx", "95"), ("skcec", "3")));
+                HostRun.After("skcx", "95", "skcec", "3"));
             List<string> screens = run.Screens;
 
             Assert.Contains("event PLAYER_EVOLVE", screens[0]);

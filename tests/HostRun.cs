@@ -24,6 +24,15 @@ namespace Game.Tests
             { "player1skpih", "True" }, { "player1skpif", "False" },
         };
 
+        /// <summary>The saved state after the tutorial, with more saved values (key, value, ...).</summary>
+        public static Dictionary<string, string> After(params string[] pairs)
+        {
+            var saved = new Dictionary<string, string>(TutorialDone);
+            for (int i = 0; i < pairs.Length; i += 2)
+                saved[pairs[i]] = pairs[i + 1];
+            return saved;
+        }
+
         public static HostRun Start(string commands, IDictionary<string, string> saved = null, IDictionary<string, string> settings = null, int timeoutSeconds = 180)
         {
             var run = new HostRun { DataPath = Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N")) };
