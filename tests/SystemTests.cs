@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Game.Tests
@@ -66,6 +69,30 @@ namespace Game.Tests
             // One enemy a 5 s of builder 1 for the 20 s away (counted from the quit time saved at
             // the pause), beside the few that came before it.
             Assert.InRange(run.Int("skcec"), 4, 6);
+        }
+
+        [Fact]
+        public void AClockJumpWhilePausedReconnectsInsteadOfCrediting()
+        {
+            // Debian's libfaketime moves the host's device clock (DateTime.Now) from a file,
+            // leaving its real-time counter alone; .ci/run installs it.
+            string library = Directory.GetDirectories("/usr/lib").Select(d => Path.Combine(d, "faketime", "libfaketimeMT.so.1")).First(File.Exists);
+            string clock = Path.GetTempFileName();
+            File.WriteAllText(clock, "+0");
+            var settings = new Dictionary<string, string>
+            {
+                { "LD_PRELOAD", library }, { "FAKETIME_TIMESTAMP_FILE", clock }, { "FAKETIME_NO_CACHE", "1" }, { "FAKETIME_DONT_FAKE_MONOTONIC", "1" },
+            };
+            // The clock jumps an hour ahead while the game is paused (from 14 s to 20 s).
+            Task jump = Task.Delay(17000).ContinueWith(_ => File.WriteAllText(clock, "+1h"));
+            HostRun run = HostRun.Start("wait 8\ntap ScreenTapButton\nwait 6\npause\nwait 6\nresume\nwait 0.5\nscreen\nwait 6\nscreen\nquit\n",
+                HostRun.After("skcec", "3"), settings);
+            jump.Wait();
+            List<string> screens = run.Screens;
+
+            Assert.Contains("event CONNECTING", screens[0]);
+            Assert.Contains("event HOME", screens[1]);
+            Assert.Equal(2, Regex.Matches(run.Output, @"\[TimeServer\] GET /actualtime").Count);
         }
     }
 
