@@ -12,15 +12,19 @@ namespace Game.Tests
         [Fact]
         public void TheTutorialRunsFromTheTalkToHomeAndSavesEachStep()
         {
+            // A tap while a line still types is refused, so the talk is tapped more often than
+            // it has lines.
             var commands = new StringBuilder("wait 7\n");
-            commands.Append(Repeat("tap TalkUIController.OnClickNext\nwait 3\n", 5));
-            // The title's start tap, then the enemies-tap step: kill enemies until the evolve.
-            commands.Append("wait 2\ntap ScreenTapButton\nwait 8\nscreen\n");
-            commands.Append(Repeat("touch enemy1\nwait 0.4\n", 12));
+            commands.Append(Repeat("tap TalkUIController.OnClickNext\nwait 1\n", 15));
+            // The title's start tap (once its prompt takes taps), then the enemies-tap step: kill
+            // enemies until the evolve.
+            commands.Append(Repeat("tap ScreenTapButton\nwait 1\n", 10));
+            commands.Append("wait 6\nscreen\n");
+            commands.Append(Repeat("touch enemy1\nwait 0.6\n", 14));
             commands.Append("wait 10\nscreen\n");
             // The new character's card and its talk, then the store step.
             commands.Append("tap ScreenTapButton\nwait 5\ntap CommonUIController.OnClickBack\nwait 5\n");
-            commands.Append(Repeat("tap TalkUIController.OnClickNext\nwait 3\n", 6));
+            commands.Append(Repeat("tap TalkUIController.OnClickNext\nwait 1\n", 18));
             commands.Append("wait 3\ntap HomeUIController.OnClickStore\nwait 6\nscreen\n");
             commands.Append("tap StoreUIController.OnClickEnemy\nwait 3\ntap BuyButton 2\nwait 3\n");
             commands.Append("tap CommonUIController.OnClickBack\nwait 3\ntap CommonUIController.OnClickBack\nwait 4\nscreen\nquit\n");

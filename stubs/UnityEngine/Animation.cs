@@ -13,8 +13,6 @@ namespace UnityEngine
     public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
     public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-    public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers }
-    public enum SendMessageOptionsAnimation { }
 
     public struct Keyframe
     {
@@ -84,11 +82,6 @@ namespace UnityEngine
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
             new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            Linear(timeStart, valueStart, timeEnd, valueEnd);
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
     }
 
     public sealed class AnimationEvent
@@ -99,7 +92,6 @@ namespace UnityEngine
         public int intParameter { get; set; }
         public string stringParameter { get; set; } = "";
         public Object objectReferenceParameter { get; set; }
-        public SendMessageOptions messageOptions { get; set; }
     }
 
     public sealed class AnimationClip : Object
@@ -117,7 +109,6 @@ namespace UnityEngine
         float m_Length;
 
         public bool legacy { get; set; }
-        public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
         public bool isLooping => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong;
 
@@ -273,7 +264,6 @@ namespace UnityEngine
         public bool enabled { get; set; }
         public float time { get; set; }
         public float speed { get; set; } = 1f;
-        public float weight { get; set; } = 1f;
         public int layer { get; set; }
         public WrapMode wrapMode { get; set; }
         public float length => clip.length;
@@ -293,8 +283,6 @@ namespace UnityEngine
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; }
         public WrapMode wrapMode { get; set; }
-        public bool animatePhysics { get; set; }
-        public AnimationCullingType cullingType { get; set; }
 
         public AnimationState this[string name] => Find(name);
 
@@ -311,11 +299,7 @@ namespace UnityEngine
                 m_States.Add(new AnimationState(newName, clip) { wrapMode = wrapMode });
         }
 
-        public void RemoveClip(string clipName) => m_States.RemoveAll(s => s.name == clipName);
-
         public AnimationClip GetClip(string name) => Find(name)?.clip;
-
-        public int GetClipCount() => m_States.Count;
 
         public bool IsPlaying(string name) => Find(name)?.enabled ?? false;
 
@@ -358,10 +342,6 @@ namespace UnityEngine
             return state;
         }
 
-        public void CrossFade(string animation) => Play(animation);
-        public void CrossFade(string animation, float fadeLength) => Play(animation);
-        public void CrossFade(string animation, float fadeLength, PlayMode mode) => Play(animation, mode);
-
         public void Blend(string animation) => Blend(animation, 1f, 0.3f);
         public void Blend(string animation, float targetWeight) => Blend(animation, targetWeight, 0.3f);
 
@@ -385,10 +365,6 @@ namespace UnityEngine
             if (state != null)
                 StopState(state);
         }
-
-        public void Rewind() { foreach (AnimationState s in m_States) s.time = 0f; }
-
-        public void Rewind(string name) { AnimationState s = Find(name); if (s != null) s.time = 0f; }
 
         public void Sample()
         {
@@ -487,28 +463,15 @@ namespace UnityEngine
         public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
     }
 
-    public struct AnimatorStateInfo
-    {
-        internal string m_Name;
-        public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
-        public bool IsName(string name) => m_Name == name;
-    }
-
     public class Animator : Behaviour
     {
         [NonSerialized] AnimationClip m_State;
         [NonSerialized] float m_Time;
         [NonSerialized] bool m_JustStarted;
         [NonSerialized] bool m_Stopped;
-        [NonSerialized] readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
-
-        /// <summary>The name of the state playing now (stand-in only, for the host's display).</summary>
-        public string CurrentStateName => m_State?.name;
 
         AnimationClip FindState(string name)
         {
@@ -541,22 +504,6 @@ namespace UnityEngine
         public void Stop() { m_Stopped = true; }
 
         public void StopPlayback() { m_Stopped = true; }
-
-        public void Rebind() { m_State = null; }
-
-        public void SetTrigger(string name) { m_Parameters[name] = true; }
-        public void ResetTrigger(string name) { m_Parameters.Remove(name); }
-        public void SetBool(string name, bool value) { m_Parameters[name] = value; }
-        public bool GetBool(string name) => m_Parameters.TryGetValue(name, out object v) && v is bool b && b;
-        public void SetFloat(string name, float value) { m_Parameters[name] = value; }
-        public void SetInteger(string name, int value) { m_Parameters[name] = value; }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo
-        {
-            m_Name = m_State?.name,
-            length = m_State?.length ?? 0f,
-            normalizedTime = m_State != null && m_State.length > 0f ? m_Time / m_State.length : 0f,
-        };
 
         internal override void EngineEnable()
         {

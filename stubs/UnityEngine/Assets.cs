@@ -17,15 +17,11 @@ namespace UnityEngine
     }
 
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum TextureWrapMode { Repeat, Clamp }
-    public enum FilterMode { Point, Bilinear, Trilinear }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; }
     }
 
     public class Texture2D : Texture
@@ -47,9 +43,6 @@ namespace UnityEngine
 
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
-
-        public Color GetPixel(int x, int y) => Pixels[y * width + x];
-        public void SetPixel(int x, int y, Color color) { Pixels[y * width + x] = color; }
 
         public Color[] GetPixels() => (Color[])Pixels.Clone();
 
@@ -195,7 +188,6 @@ namespace UnityEngine
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
         public Vector3 center { get; set; }
         public Vector3 size { get; set; }
-        public Vector3 extents => size * 0.5f;
     }
 
     public sealed class Shader : Object
@@ -206,7 +198,6 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
-        readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 
         public Material(Shader shader) { this.shader = shader; }
 
@@ -215,11 +206,9 @@ namespace UnityEngine
             shader = source.shader;
             name = source.name;
             m_Colors = new Dictionary<string, Color>(source.m_Colors);
-            m_Floats = new Dictionary<string, float>(source.m_Floats);
         }
 
         public Shader shader { get; set; }
-        public Texture mainTexture { get; set; }
 
         public Color color
         {
@@ -229,9 +218,6 @@ namespace UnityEngine
 
         public void SetColor(string propertyName, Color value) { m_Colors[propertyName] = value; }
         public Color GetColor(string propertyName) => m_Colors.TryGetValue(propertyName, out Color c) ? c : Color.white;
-        public void SetFloat(string propertyName, float value) { m_Floats[propertyName] = value; }
-        public float GetFloat(string propertyName) => m_Floats.TryGetValue(propertyName, out float f) ? f : 0f;
-        public bool HasProperty(string propertyName) => true;
 
         internal override Object CloneAsset() => new Material(this);
     }
@@ -253,6 +239,4 @@ namespace UnityEngine
                 length = frequency > 0 ? (float)lengthSamples / frequency : 0f,
             };
     }
-
-    public sealed class Font : Object { }
 }

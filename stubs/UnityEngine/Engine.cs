@@ -651,7 +651,7 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- Instantiate
 
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Tuple<Vector3, Quaternion> placement)
+        internal static Object Clone(Object original, Transform parent, Tuple<Vector3, Quaternion> placement)
         {
             if (original == null)
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -674,11 +674,8 @@ namespace UnityEngine
                 Transform t = clone.m_Transform;
                 if (parent != null)
                 {
-                    Vector3 worldPosition = t.position;
                     t.m_Parent = parent;
                     parent.m_Children.Add(t);
-                    if (worldPositionStays)
-                        t.position = worldPosition;
                 }
                 if (placement != null)
                 {

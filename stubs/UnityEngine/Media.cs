@@ -15,8 +15,6 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; }
-
         public bool isPlaying => m_PlayTime >= 0f || m_OneShots.Count > 0;
 
         public float time => m_PlayTime >= 0f ? m_PlayTime : 0f;
@@ -78,7 +76,6 @@ namespace UnityEngine
             internal ParticleSystem m_System;
             public bool enabled { get { return m_System.m_EmissionEnabled; } set { m_System.m_EmissionEnabled = value; } }
             public MinMaxCurve rate { get { return m_System.m_Rate; } set { m_System.m_Rate = value; } }
-            public MinMaxCurve rateOverTime { get { return m_System.m_Rate; } set { m_System.m_Rate = value; } }
         }
 
         internal bool m_EmissionEnabled = true;
@@ -87,15 +84,11 @@ namespace UnityEngine
         public EmissionModule emission => new EmissionModule { m_System = this };
         public float startSize { get; set; } = 1f;
         public float startLifetime { get; set; } = 5f;
-        public float startSpeed { get; set; } = 5f;
-        public Color startColor { get; set; } = Color.white;
         public float duration { get; set; } = 5f;
         public float playbackSpeed { get; set; } = 1f;
         public bool loop { get; set; } = true;
-        public bool playOnAwake { get; set; }
 
         public bool isPlaying => m_Start >= 0f && (loop || Time.time - m_Start < duration + startLifetime) && gameObject.activeInHierarchy;
-        public bool isStopped => !isPlaying;
 
         public void Play() => Play(true);
         public void Play(bool withChildren) { m_Start = Time.time; }

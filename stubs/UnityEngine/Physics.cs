@@ -8,9 +8,7 @@ namespace UnityEngine
 {
     public class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
-        public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
 
         public virtual bool OverlapPoint(Vector2 point) => false;
 
@@ -33,20 +31,6 @@ namespace UnityEngine
         public override bool OverlapPoint(Vector2 point) => Vector2.Distance(point, WorldCenter) <= radius * WorldScale;
     }
 
-    public class BoxCollider2D : Collider2D
-    {
-        public Vector2 size { get; set; } = Vector2.one;
-
-        public override bool OverlapPoint(Vector2 point)
-        {
-            Vector3 s = transform.lossyScale;
-            Vector2 d = point - WorldCenter;
-            return Math.Abs(d.x) <= size.x * Math.Abs(s.x) / 2f && Math.Abs(d.y) <= size.y * Math.Abs(s.y) / 2f;
-        }
-    }
-
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-
     public class Rigidbody2D : Component
     {
         public Vector2 position
@@ -55,12 +39,6 @@ namespace UnityEngine
             set { Vector3 p = transform.position; transform.position = new Vector3(value.x, value.y, p.z); }
         }
 
-        public Vector2 velocity { get; set; }
-        public float gravityScale { get; set; } = 1f;
-        public bool isKinematic { get; set; }
-        public bool simulated { get; set; } = true;
-        public RigidbodyType2D bodyType { get; set; }
-
         public void MovePosition(Vector2 position) { this.position = position; }
     }
 
@@ -68,28 +46,20 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
         public Vector2 point { get; internal set; }
-        public float distance => 0f;
 
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
     {
-        public const int DefaultRaycastLayers = -5;
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, DefaultRaycastLayers);
-
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             Collider2D c = OverlapPoint(origin, layerMask);
             return new RaycastHit2D { collider = c, point = origin };
         }
 
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
+        static Collider2D OverlapPoint(Vector2 point, int layerMask)
         {
             foreach (GameObject go in Engine.SceneObjects())
             {
@@ -115,10 +85,7 @@ namespace UnityEngine
 
         public Vector3 origin { get; set; }
         public Vector3 direction { get; set; }
-        public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
-
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public class Camera : Behaviour
     {
@@ -137,16 +104,7 @@ namespace UnityEngine
             }
         }
 
-        public bool orthographic { get; set; } = true;
-        public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
-        public float depth { get; set; }
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; }
-        public int cullingMask { get; set; } = -1;
-
         public Ray ScreenPointToRay(Vector3 position) => new Ray(new Vector3(position.x, position.y, transform.position.z), Vector3.forward);
         public Vector3 WorldToScreenPoint(Vector3 position) => new Vector3(position.x, position.y, position.z - transform.position.z);
-        public Vector3 ScreenToWorldPoint(Vector3 position) => new Vector3(position.x, position.y, position.z + transform.position.z);
     }
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float smoothDeltaTime => deltaTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
@@ -54,10 +52,6 @@ namespace UnityEngine
 
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => true;
-        public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = 60;
-        public static string version => "1.0";
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
         /// <summary>The setting GAME_DATA_PATH, or a folder under the user's local application data.</summary>
@@ -108,19 +102,12 @@ namespace UnityEngine
         }
     }
 
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-
     public static class Screen
     {
         public static int width { get; set; } = 1242;
         public static int height { get; set; } = 2208;
         public static bool fullScreen { get; set; } = true;
-        public static float dpi => 401f;
-        public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
     }
-
-    public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Debug
     {
@@ -134,7 +121,6 @@ namespace UnityEngine
 
         public static void Log(object message) => Write(message?.ToString() ?? "Null");
         public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Write("[Warning] " + message);
         public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Write("[Error] " + message);
@@ -149,26 +135,21 @@ namespace UnityEngine
     {
         static readonly Queue<Action> s_Pending = new Queue<Action>();
         static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
-        static bool s_Down, s_Held, s_Up;
+        static bool s_Down, s_Up;
 
         public static Vector3 mousePosition { get; private set; }
-        public static bool anyKeyDown => s_Down || s_KeysDown.Count > 0;
-        public static int touchCount => s_Held ? 1 : 0;
 
         public static bool GetMouseButtonDown(int button) => button == 0 && s_Down;
-        public static bool GetMouseButton(int button) => button == 0 && s_Held;
         public static bool GetMouseButtonUp(int button) => button == 0 && s_Up;
         public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => s_KeysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
 
         /// <summary>Host: a finger down at a screen point on the next frame and up on the one after.</summary>
         public static void SimulateTouch(Vector2 screenPoint)
         {
             lock (s_Pending)
             {
-                s_Pending.Enqueue(() => { mousePosition = screenPoint; s_Down = true; s_Held = true; });
-                s_Pending.Enqueue(() => { s_Held = false; s_Up = true; });
+                s_Pending.Enqueue(() => { mousePosition = screenPoint; s_Down = true; });
+                s_Pending.Enqueue(() => s_Up = true);
             }
         }
 
@@ -230,10 +211,6 @@ namespace UnityEngine
 
         static string Raw(string key) => Values.TryGetValue(key, out string v) ? v : null;
 
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
-
         public static int GetInt(string key, int defaultValue = 0) =>
             int.TryParse(Raw(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : defaultValue;
         public static void SetInt(string key, int value) => Values[key] = value.ToString(CultureInfo.InvariantCulture);
@@ -241,10 +218,6 @@ namespace UnityEngine
         public static long GetLong(string key, long defaultValue = 0) =>
             long.TryParse(Raw(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out long v) ? v : defaultValue;
         public static void SetLong(string key, long value) => Values[key] = value.ToString(CultureInfo.InvariantCulture);
-
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            float.TryParse(Raw(key), NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : defaultValue;
-        public static void SetFloat(string key, float value) => Values[key] = value.ToString("R", CultureInfo.InvariantCulture);
 
         public static string GetString(string key, string defaultValue = "") => Raw(key) ?? defaultValue;
         public static void SetString(string key, string value) => Values[key] = value ?? "";
@@ -273,12 +246,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone => true;
-        public float progress => 1f;
-    }
-
-    public sealed class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
     }
 
     public static class Resources
@@ -343,7 +310,6 @@ namespace UnityEngine
         public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
         public static void StartActivityIndicator() { IsIndicatorActive = true; }
         public static void StopActivityIndicator() { IsIndicatorActive = false; }
-        public static void Vibrate() { }
     }
 
     public struct LayerMask
@@ -353,8 +319,6 @@ namespace UnityEngine
         public int value;
 
         public static int NameToLayer(string layerName) => Array.IndexOf(s_Names, layerName);
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < s_Names.Length ? s_Names[layer] : "";
 
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };

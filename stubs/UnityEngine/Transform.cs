@@ -89,10 +89,6 @@ namespace UnityEngine
 
         static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
-        public void Translate(Vector3 translation) { position = position + translation; }
-
-        public void Rotate(Vector3 eulers) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers); }
-
         public void SetParent(Transform parent) => SetParent(parent, true);
 
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -134,16 +130,6 @@ namespace UnityEngine
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent)
-            {
-                if (t == parent)
-                    return true;
-            }
-            return false;
-        }
-
         /// <summary>Finds a descendant by a path of child names separated by '/'.</summary>
         public Transform Find(string path)
         {
@@ -166,14 +152,6 @@ namespace UnityEngine
             return current;
         }
 
-        public Transform FindChild(string path) => Find(path);
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in m_Children.ToArray())
-                child.SetParent(null, true);
-        }
-
         // Index-based like Unity's, so children may be reparented while a loop runs.
         public IEnumerator GetEnumerator()
         {
@@ -184,9 +162,6 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
-
         Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
@@ -264,15 +239,6 @@ namespace UnityEngine
                 m_AnchoredPosition = new Vector2(value.x - reference.x, value.y - reference.y);
                 m_LocalPosition.z = value.z;
             }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Rect parentRect = ParentRect;
-            if (axis == Axis.Horizontal)
-                m_SizeDelta.x = size - parentRect.width * (m_AnchorMax.x - m_AnchorMin.x);
-            else
-                m_SizeDelta.y = size - parentRect.height * (m_AnchorMax.y - m_AnchorMin.y);
         }
 
         public void GetWorldCorners(Vector3[] corners)

@@ -7,22 +7,12 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    public abstract class UnityEventBase
-    {
-        public abstract int GetPersistentEventCount();
-    }
-
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
         readonly List<UnityAction> m_Listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => m_Listeners.Add(call);
-        public void RemoveListener(UnityAction call) => m_Listeners.Remove(call);
         public void RemoveAllListeners() => m_Listeners.Clear();
-        public override int GetPersistentEventCount() => 0;
-
-        /// <summary>The listeners added in code (stand-in only, so the host can tell a wired button).</summary>
-        public int ListenerCount => m_Listeners.Count;
 
         public void Invoke()
         {
@@ -31,14 +21,12 @@ namespace UnityEngine.Events
         }
     }
 
-    public class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0>
     {
         readonly List<UnityAction<T0>> m_Listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => m_Listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => m_Listeners.Remove(call);
         public void RemoveAllListeners() => m_Listeners.Clear();
-        public override int GetPersistentEventCount() => 0;
 
         public void Invoke(T0 arg0)
         {
