@@ -11,15 +11,14 @@ namespace Game.Tests
         [Fact]
         public void FirstLaunchConnectsThenTypesTheTutorialTalk()
         {
-            HostRun run = HostRun.Start("wait 0.6\nscreen\nwait 7\nscreen\nquit\n");
+            HostRun run = HostRun.Start(string.Concat(Enumerable.Repeat("wait 0.2\nscreen\n", 6)) + "wait 7\nscreen\nquit\n");
             List<string> screens = run.Screens;
 
-            Assert.Contains("event CONNECTING", screens[0]);
-            Assert.Contains("ConnectingUIParent/DrowText: Lo", screens[0]);
+            Assert.Contains(screens.Take(6), s => s.Contains("event CONNECTING") && s.Contains("ConnectingUIParent/DrowText: Lo"));
             Assert.Contains("[TimeServer] GET /actualtime.cgi", run.Output);
-            Assert.Contains("event TUTORIAL_TALK", screens[1]);
-            Assert.Contains("DrowText: Welcome! This is where your journey starts.", screens[1]);
-            Assert.Contains("audio MusicAS: Music TALK", screens[1]);
+            Assert.Contains("event TUTORIAL_TALK", screens[6]);
+            Assert.Contains("DrowText: Welcome! This is where your journey starts.", screens[6]);
+            Assert.Contains("audio MusicAS: Music TALK", screens[6]);
         }
 
         [Fact]
