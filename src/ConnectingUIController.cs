@@ -160,8 +160,13 @@ namespace Solleren
                     }
                 ));
 
-                // Runs even when the connection check above failed. The error flag is already set
-                // then, and a later success here still calls ConnectingComplete.
+                // The time is fetched only after the check succeeded, so a failed attempt credits
+                // no time.
+                if (Instance.IsConnectingError)
+                {
+                    yield break;
+                }
+
                 yield return BaseManagerBehaviour<GameManager>.Instance.StartCoroutine(BaseManagerBehaviour<TimeManager>.Instance.WWWNetworkTime(
                     (isWWWTimeSuccess) =>
                     {

@@ -56,7 +56,8 @@ namespace Game.Tests
                 + string.Concat(Enumerable.Repeat("tap TalkUIController.OnClickNext\nwait 2\n", 5))
                 + "tap ScreenTapButton\nwait 1\nscreen\n"
                 + string.Concat(Enumerable.Repeat("tap ScreenTapButton\nwait 0.5\n", 10))
-                + "wait 9\nscreen\ntap CommonUIController.OnClickBack\nwait 4\nscreen\nquit\n";
+                + "wait 9\nscreen\ntap CommonUIController.OnClickBack\nwait 4\nscreen\n"
+                + "tap HomeUIController.OnClickMiniGame\nwait 3.5\nscreen\nquit\n";
 
             HostRun run = HostRun.Start(commands, saved);
             List<string> screens = run.Screens;
@@ -83,6 +84,8 @@ namespace Game.Tests
             Assert.Equal(1, run.Int("miniGame1lc"));
             Assert.Equal(0, run.Int("skgi"));
             Assert.Equal(120, run.Int("skcxur"));
+            // A second visit slides the screen in again, with its Start button.
+            Assert.Contains("button StartButton", screens[6]);
         }
     }
 

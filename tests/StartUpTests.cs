@@ -41,7 +41,8 @@ namespace Game.Tests
         {
             var closedPort = new Dictionary<string, string> { { "GAME_WWW_HOST", "http://127.0.0.1:9" } };
             string retry = string.Concat(Enumerable.Repeat("wait 0.2\nscreen\n", 10));
-            HostRun run = HostRun.Start("wait 6\nscreen\ntap YesButton\n" + retry + "quit\n", settings: closedPort);
+            Dictionary<string, string> saved = HostRun.After("skmglc", "0", "skqt", DateTime.Now.AddMinutes(-20).Ticks.ToString());
+            HostRun run = HostRun.Start("wait 6\nscreen\ntap YesButton\n" + retry + "wait 4\ntap YesButton\nwait 6\nquit\n", saved, closedPort);
             List<string> screens = run.Screens;
 
             Assert.Contains("event DIALOG_NETWORK_ERROR", screens[0]);
@@ -50,6 +51,9 @@ namespace Game.Tests
             Assert.DoesNotContain("[TimeServer]", run.Output);
             // The button takes the game back to connecting, which types "Loading" again.
             Assert.Contains(screens.Skip(1), s => s.Contains("ConnectingUIParent/DrowText: Load"));
+            // The failed attempts credit none of the 20 minutes away.
+            Assert.Equal(0, run.Int("skmglc"));
+            Assert.Equal(0, run.Int("skmglt"));
         }
     }
 }

@@ -507,7 +507,8 @@ namespace UnityEngine
 
         internal override void EngineEnable()
         {
-            if (m_State == null && runtimeAnimatorController != null && runtimeAnimatorController.animationClips.Length > 0)
+            // keepAnimatorStateOnDisable is false: each enable starts again from the default state
+            if (runtimeAnimatorController != null && runtimeAnimatorController.animationClips.Length > 0)
             {
                 m_State = runtimeAnimatorController.animationClips[0];
                 m_Time = 0f;
