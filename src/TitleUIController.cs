@@ -125,8 +125,6 @@ namespace Solleren {
         /// completion calls back here, so the cycle repeats until stopped.
         /// </summary>
         private void ITweenEnemiesSlideInStart() {
-            // The index reads the MINIGAMES list while the wrap check below uses the ENEMIES
-            // count; both are indexed by the same number.
             string key = BaseManagerBehaviour<LoadManager>.Instance.GetJson(LoadManager.JsonType.MINIGAMES)[BaseUIControllerBehaviour<TitleUIController>.Instance.m_CurrentSlideEnemuNumber]["key"].Get<string>();
             if(MiniGameManager.MiniGames[key].IsHave) {
                 BaseUIControllerBehaviour<TitleUIController>.Instance.EnemyGradeName.text = BaseManagerBehaviour<MiniGameManager>.Instance.GetGradeStr(MiniGameManager.MiniGames[key].GradeInt) + "：" + MiniGameManager.MiniGames[key].TargetName;
@@ -139,7 +137,7 @@ namespace Solleren {
             BaseUIControllerBehaviour<TitleUIController>.Instance.EnemyThumbnail.sprite = BaseManagerBehaviour<LoadManager>.Instance.GetSpriteSigle("miniGameCharacters_Dither_multiple", MiniGameManager.MiniGames[key].SpriteName);
 
             // Wraps to 0 after the last entry, e.g. with 5 entries the order is 0,1,2,3,4,0.
-            BaseUIControllerBehaviour<TitleUIController>.Instance.m_CurrentSlideEnemuNumber = BaseManagerBehaviour<LoadManager>.Instance.GetJson(LoadManager.JsonType.ENEMIES).Count > BaseUIControllerBehaviour<TitleUIController>.Instance.m_CurrentSlideEnemuNumber + 1 ? BaseUIControllerBehaviour<TitleUIController>.Instance.m_CurrentSlideEnemuNumber + 1 : 0;
+            BaseUIControllerBehaviour<TitleUIController>.Instance.m_CurrentSlideEnemuNumber = BaseManagerBehaviour<LoadManager>.Instance.GetJson(LoadManager.JsonType.MINIGAMES).Count > BaseUIControllerBehaviour<TitleUIController>.Instance.m_CurrentSlideEnemuNumber + 1 ? BaseUIControllerBehaviour<TitleUIController>.Instance.m_CurrentSlideEnemuNumber + 1 : 0;
 
             // Restores the strip scale in case a previous start tap collapsed it to y = 0.
             BaseUIControllerBehaviour<TitleUIController>.Instance.EnemiesSlideNodeParentRectTransform.transform.localScale = Vector3.one;

@@ -10,16 +10,19 @@ namespace Game.Tests
         [Fact]
         public void TheTitleShowsItsCarouselAndItsStartTapGoesHome()
         {
-            HostRun run = HostRun.Start("wait 8\nscreen\ntap ScreenTapButton\nwait 5\nscreen\nquit\n", HostRun.After());
+            string carousel = string.Concat(Enumerable.Repeat("wait 1\nscreen\n", 8));
+            HostRun run = HostRun.Start("wait 8\nscreen\n" + carousel + "tap ScreenTapButton\nwait 5\nscreen\nquit\n", HostRun.After("miniGame9", "True"));
             List<string> screens = run.Screens;
 
             Assert.Contains("event TITLE", screens[0]);
             Assert.Contains("ScreenTapText: Start", screens[0]);
             Assert.Contains("TitleUIParent/EnemyGradeName: ", screens[0]);
             Assert.Contains("audio MusicAS: Music TITLE", screens[0]);
-            Assert.Contains("event HOME", screens[1]);
-            Assert.Contains("button StoreButton", screens[1]);
-            Assert.Contains("audio MusicAS: Music HOME", screens[1]);
+            // The carousel comes round to the last mini-game's creature, owned here.
+            Assert.Contains(screens.Take(9), s => s.Contains("EnemyGradeName: Gold：The King"));
+            Assert.Contains("event HOME", screens[9]);
+            Assert.Contains("button StoreButton", screens[9]);
+            Assert.Contains("audio MusicAS: Music HOME", screens[9]);
         }
 
         [Fact]
