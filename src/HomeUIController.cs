@@ -616,6 +616,7 @@ namespace Solleren
             }
             else if (BaseManagerBehaviour<GameManager>.Instance.CurrentGameEvent == GameEvent.HOME && BaseManagerBehaviour<GameManager>.Instance.GameEventHistory[1] == GameEvent.DIALOG_COIN_PRESENT)
             {
+                BaseManagerBehaviour<PlayerManager>.Instance.PreviousPlayerData = BaseManagerBehaviour<PlayerManager>.Instance.CurrentPlayerData;
                 BaseManagerBehaviour<UIManager>.Instance.IsClickEnable = true;
             }
             else if (BaseManagerBehaviour<GameManager>.Instance.CurrentGameEvent == GameEvent.BOOKS_CHARACTER && BaseManagerBehaviour<GameManager>.Instance.GameEventHistory[1] == GameEvent.HOME)
@@ -852,7 +853,13 @@ namespace Solleren
                 // The loss is applied at once, without a count tween.
                 BaseManagerBehaviour<GameManager>.Instance.CurrentCoin -= BaseManagerBehaviour<PlayerManager>.Instance.PreviousPlayerData.LoseCoin;
                 HomeUIController.Instance.SetHomeUICoinValueText(BaseManagerBehaviour<GameManager>.Instance.CurrentCoin);
+                // The reborn player's header counts from its own start. The player that lost stays
+                // previous until the coin present has read its LoseCoin.
+                PlayerClass losingPlayerData = BaseManagerBehaviour<PlayerManager>.Instance.PreviousPlayerData;
+                BaseManagerBehaviour<PlayerManager>.Instance.PreviousPlayerData = BaseManagerBehaviour<PlayerManager>.Instance.CurrentPlayerData;
                 BaseUIControllerBehaviour<HomeUIController>.Instance.SetInitHomeUIXpValueText(BaseManagerBehaviour<GameManager>.Instance.CurrentXp);
+                BaseUIControllerBehaviour<HomeUIController>.Instance.SetLevelLimitText(BaseManagerBehaviour<PlayerManager>.Instance.CurrentPlayerData.LevelBase + 10);
+                BaseManagerBehaviour<PlayerManager>.Instance.PreviousPlayerData = losingPlayerData;
 
                 BaseUIControllerBehaviour<HomeUIController>.Instance.OnInitHomeUIBackgrounds();
 

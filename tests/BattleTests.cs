@@ -13,11 +13,11 @@ namespace Game.Tests
             // Seed 114: the first tap on the one enemy rolls under 0.24 (the battle), and the
             // battle's roll of 78 beats 75 and the two taps (a loss).
             var seed = new Dictionary<string, string> { { "GAME_RANDOM_SEED", "114" } };
-            var saved = new Dictionary<string, string>(HostRun.TutorialDone) { { "skcec", "1" } };
+            Dictionary<string, string> saved = HostRun.After("skcec", "1", "player2skpih", "True", "player2skpif", "False", "skcx", "250");
             string commands = "wait 8\ntap ScreenTapButton\nwait 6\ntouch enemy1\nwait 3\nscreen\n"
                 + "tap ScreenTapButton\ntap ScreenTapButton\nwait 8\nscreen\ntap ScreenTapButton\nwait 4\nscreen\n"
                 + string.Concat(Enumerable.Repeat("tap TalkUIController.OnClickNext\nwait 2\n", 4))
-                + "wait 3\nscreen\ntap ScreenTapButton\nwait 5\nscreen\nwait 5\nscreen\nquit\n";
+                + "wait 3\nscreen\ntap ScreenTapButton\nwait 5\nscreen\nwait 5\nscreen\ntouch enemy1\nwait 0.3\ntouch enemy1\nwait 3\nscreen\nquit\n";
 
             HostRun run = HostRun.Start(commands, saved, seed);
             List<string> screens = run.Screens;
@@ -30,12 +30,18 @@ namespace Game.Tests
             Assert.Contains("TakerNameText: Blob", screens[2]);
             Assert.Contains("event ENEMY_BATTLE_LOSE_RESULT", screens[3]);
             Assert.Contains("DescriptionText: You lost, but you grew stronger.\\nXP gain 100% -> 120%", screens[3]);
-            // The player's lose coins, banked at the loss, come back as the game master's present.
+            // The lose coins of the player that lost (player2), banked at the loss, come back as
+            // the game master's present, over the header of the player reborn at 0 XP.
             Assert.Contains("event DIALOG_COIN_PRESENT", screens[4]);
-            Assert.Contains("DrowText: Don't give up! Here are 10 coins.", screens[4]);
+            Assert.Contains("DrowText: Don't give up! Here are 20 coins.", screens[4]);
+            Assert.Contains("LevelText: Lv 0", screens[4]);
+            Assert.Contains("LevelLimitText:  / 10\\n", screens[4]);
+            Assert.Contains("XpLimitText:   /  10 XP", screens[4]);
             Assert.Contains("event HOME", screens[5]);
-            Assert.Equal(10, run.Int("skcc"));
-            Assert.Equal(0, run.Int("skcx"));
+            // A kill then levels the reborn player as a new one.
+            Assert.Contains("LevelText: Lv 1", screens[6]);
+            Assert.Contains("XpLimitText:   /  20 XP", screens[6]);
+            Assert.Equal(20, run.Int("skcc"));
             Assert.Equal(120, run.Int("skcxur"));
             Assert.Equal("True", run.Saved["enemy1skibw"]);
         }
