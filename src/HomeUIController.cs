@@ -227,7 +227,6 @@ namespace Solleren
         public ParticleSystem AddCoinEffectPS;
 
         bool m_IsButtonDown;
-        int tmpAmountCount;
         private static bool m_IsOtherButtonsOpened;
 
         private int m_CoinPresentCoin;
@@ -1049,6 +1048,11 @@ namespace Solleren
             }
             else if (BaseManagerBehaviour<GameManager>.Instance.CurrentGameEvent == GameEvent.HOME && BaseManagerBehaviour<GameManager>.Instance.GameEventHistory[1] == GameEvent.ENDING_TALK)
             {
+                // The header shows the won coins, XP and grade, and later gains count on from them.
+                HomeUIController.Instance.SetHomeUICoinValueText(BaseManagerBehaviour<GameManager>.Instance.CurrentCoin);
+                BaseUIControllerBehaviour<HomeUIController>.Instance.SetInitHomeUIXpValueText(BaseManagerBehaviour<GameManager>.Instance.CurrentXp);
+                HomeUIController.s_FromXp = -1;
+                BaseUIControllerBehaviour<HomeUIController>.Instance.OnPlayUIAnimation(HomeUIAnimationType.GRADE_CHANGE);
                 BaseManagerBehaviour<EnemyManager>.Instance.OnInitHomeEnemies();
                 BaseUIControllerBehaviour<HomeUIController>.Instance.ShowHomeUIs(new HomeUIType[]
                 { HomeUIType.COIN, HomeUIType.PURCHASE, HomeUIType.XP_TEXT, HomeUIType.XP_BAR, HomeUIType.GRADE, HomeUIType.MINIGAME, HomeUIType.FEVER, HomeUIType.STORE, HomeUIType.OTHER }, true);
@@ -1989,7 +1993,7 @@ namespace Solleren
                 time = 3f;
             }
 
-            // s_FromXp runs ahead of CurrentXp, which is written back only every 10th save.
+            // s_FromXp runs ahead of CurrentXp, which is written back when a count completes.
             // Chained adds therefore start from the last target, not from a stale CurrentXp. -1
             // means no add has run yet.
             if (s_FromXp == -1)
@@ -2022,14 +2026,9 @@ namespace Solleren
             }
 
             BaseUIControllerBehaviour<HomeUIController>.Instance.SetHomeUIXpValueText(amountXp);
-            // CurrentXp is committed only every 10 completed adds, which cuts per-tap writes. The
-            // evolve branches below commit it right away when the limit is reached.
-            tmpAmountCount++;
-            if (tmpAmountCount >= 10)
-            {
-                tmpAmountCount = 0;
-                BaseManagerBehaviour<GameManager>.Instance.CurrentXp = amountXp;
-            }
+            // CurrentXp is committed as each count completes, so the XP saved at pause or quit and
+            // the score reported are the XP shown.
+            BaseManagerBehaviour<GameManager>.Instance.CurrentXp = amountXp;
 
             // The fill runs against the full XpLimit from 0, unlike the offset bar above, and is
             // capped at 1.

@@ -42,6 +42,7 @@ namespace Game.Tests
             Assert.Contains("LevelText: Lv 1", screens[6]);
             Assert.Contains("XpLimitText:   /  20 XP", screens[6]);
             Assert.Equal(20, run.Int("skcc"));
+            Assert.Equal(12, run.Int("skcx"));
             Assert.Equal(120, run.Int("skcxur"));
             Assert.Equal("True", run.Saved["enemy1skibw"]);
         }
@@ -113,7 +114,8 @@ namespace Game.Tests
             string commands = "wait 8\ntap ScreenTapButton\nwait 5.5\ntap HomeUIController.OnClickMiniGame\nwait 3.5\n"
                 + "tap StartButton\nwait 3.5\ntap ScreenTapButton\nwait 0.5\n"
                 + string.Concat(Enumerable.Repeat("tap ScreenTapButton\n", 21))
-                + "wait 13\nscreen\ntap CommonUIController.OnClickBack\nwait 4\nscreen\nwait 28\nscreen\nquit\n";
+                + "wait 13\nscreen\ntap CommonUIController.OnClickBack\nwait 4\nscreen\nwait 28\nscreen\n"
+                + string.Concat(Enumerable.Repeat("tap TalkUIController.OnClickNext\nwait 1\n", 12)) + "wait 1\nscreen\nquit\n";
 
             HostRun run = HostRun.Start(commands, saved, seed);
             List<string> screens = run.Screens;
@@ -124,6 +126,11 @@ namespace Game.Tests
             Assert.Contains("ScrollText: Thank you for playing!", screens[1]);
             Assert.Contains("event ENDING_TALK", screens[2]);
             Assert.Contains("TakerNameText: Game Master", screens[2]);
+            // HOME afterwards shows the won coins, XP and grade.
+            Assert.Contains("event HOME", screens[3]);
+            Assert.Contains("CoinValueText: 1000", screens[3]);
+            Assert.Contains("XpValueText: 21000", screens[3]);
+            Assert.Contains("GradeText: Gold", screens[3]);
             Assert.Equal(1, run.Int("miniGame9cc"));
             Assert.Equal(1000, run.Int("skcc"));
             Assert.Equal(21000, run.Int("skcx"));

@@ -40,7 +40,7 @@ namespace Game.Tests
             Assert.Contains("MiniGameBatchImage/Count: 2", home);
             Assert.Contains("FeverBatchImage/Count: 1", home);
             Assert.Equal(3, run.Int("skcc"));
-            Assert.True(run.Int("skcx") > 0);
+            Assert.Equal(10, run.Int("skcx"));
             // Two died, and the builder brought the field back to its cap of 10, no further.
             Assert.Equal(10, run.Int("skcec"));
         }

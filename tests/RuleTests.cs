@@ -51,7 +51,9 @@ namespace Game.Tests
         [Fact]
         public void ASwitchThatNeverCompletesEndsInTheScriptErrorDialogWhoseButtonGoesToTheTitle()
         {
-            m_Scene.Run(7);
+            // The start-up reaches the title in about 6 s, later on a loaded machine.
+            for (int i = 0; i < 30 && GameManager.Instance.CurrentGameEvent != GameEvent.TITLE; i++)
+                m_Scene.Run(1);
             Assert.Equal(GameEvent.TITLE, GameManager.Instance.CurrentGameEvent);
 
             // No screen opens for RANKING, so nothing marks this switch complete.
