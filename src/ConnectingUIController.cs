@@ -131,6 +131,9 @@ namespace Solleren
                 BaseManagerBehaviour<EnemyManager>.Instance.OnWakeUpAddHomeEnemies(BaseManagerBehaviour<TimeManager>.Instance.CurrentTime - BaseManagerBehaviour<TimeManager>.Instance.QuitTime);
             }
 
+            // The game start time is taken once the connection has set the clock.
+            BaseManagerBehaviour<ThirdPartyManager>.Instance.GameStartDate = BaseManagerBehaviour<TimeManager>.Instance.CurrentTime;
+
             // Set last, so the text loop keeps showing "Loading..." until every timer has been
             // credited.
             Instance.IsConnectingComplete = true;

@@ -94,10 +94,6 @@ namespace Solleren
             RequestAdMobMovie();
 
             InitFirebaseOnStart();
-
-            // This stores the launch time as the game start time. The setter keeps only the first
-            // stored value.
-            GameStartDate = BaseManagerBehaviour<TimeManager>.Instance.CurrentTime;
         }
 
         /// <summary>
@@ -138,10 +134,10 @@ namespace Solleren
         bool IsAfterEvolveInterstitialShowCount { get { BaseManagerBehaviour<ThirdPartyManager>.Instance.m_AfterEvolveInterstitialCount++; return ((BaseManagerBehaviour<ThirdPartyManager>.Instance.m_AfterEvolveInterstitialCount % 3) == 0); } }
 
         /// <summary>
-        /// The first play time, kept across launches. Start assigns it on every launch, but only
-        /// the first stored value stays.
+        /// The first play time, kept across launches. Each completed connection assigns it, but
+        /// only the first stored value stays.
         /// </summary>
-        private long GameStartDate
+        public long GameStartDate
         {
             get 
             {

@@ -126,6 +126,7 @@ namespace Game.Tests
             Assert.Contains("ScrollText: Thank you for playing!", screens[1]);
             Assert.Contains("event ENDING_TALK", screens[2]);
             Assert.Contains("TakerNameText: Game Master", screens[2]);
+            Assert.Contains("[Analytics] GameClear_0", run.Output);
             // HOME afterwards shows the won coins, XP and grade.
             Assert.Contains("event HOME", screens[3]);
             Assert.Contains("CoinValueText: 1000", screens[3]);
