@@ -26,6 +26,7 @@ namespace Solleren
         private static char[] m_CurrentTextCharArr = new char[0];
         private static string m_DrowTextString;
         private static int m_LineBreakWaitCount = 0;
+        private static int m_LineBreakWaitId = 0;            // 改行待ちの世代（停止・初期化で古い待ちを無効にする）
         
         protected static bool IsDrowTextUpdate { get; private set; }
         
@@ -40,16 +41,18 @@ namespace Solleren
             m_TimeSpaned = 0;
             DrowText.text = string.Empty;
             m_LineBreakWaitCount = 0;
+            ++m_LineBreakWaitId;
         }
  
         protected void OnDrowTextReStart()
         {
-            IsDrowTextUpdate = false;
+            IsDrowTextUpdate = true;
         }
 
         protected void OnDrowTextStop()
         {
             IsDrowTextUpdate = false;
+            ++m_LineBreakWaitId;
         }
 
         protected void OnAllDrowText()
@@ -167,10 +170,13 @@ namespace Solleren
  
         private IEnumerator WaitLineBreak()
         {
-            // Clearing the flag freezes elapsed time, so no characters advance during the pause.
+            // Clearing the flag freezes elapsed time, so no characters advance during the pause. A
+            // text stopped, skipped or started again meanwhile is not resumed.
+            int lWaitId = m_LineBreakWaitId;
             IsDrowTextUpdate = false;
             yield return new WaitForSeconds(LineBreakWaitTime);
-            IsDrowTextUpdate = true;
+            if (lWaitId == m_LineBreakWaitId)
+                IsDrowTextUpdate = true;
         }
         
         /// <summary>

@@ -96,7 +96,7 @@ namespace Solleren
                         m_UnLockPlayerKeys = new Dictionary<int, string>();
                         for (int i = 0; i < BaseManagerBehaviour<LoadManager>.Instance.GetJson(LoadManager.JsonType.PLAYERS).Count; i++) {
                             string sKey = BaseManagerBehaviour<LoadManager>.Instance.GetJson(LoadManager.JsonType.PLAYERS)[i]["key"].Get<string>();
-                            if (BaseManagerBehaviour<PlayerManager>.Instance.Players[sKey].IsHave) m_UnLockPlayerKeys.Add(i, sKey);
+                            if (BaseManagerBehaviour<PlayerManager>.Instance.Players[sKey].IsHave) m_UnLockPlayerKeys.Add(m_UnLockPlayerKeys.Count, sKey);
                         }
                         // Opening from the home screen resets to the first unlocked character and
                         // the start position. Other entries keep the static index and scroll
@@ -166,6 +166,8 @@ namespace Solleren
                             MiniGameClass lMiniGame = MiniGameManager.MiniGames[m_LoseKeys[i]];
                             if (lMiniGame.IsHave) {
                                 lButton.GetComponent<Image>().sprite = BaseManagerBehaviour<LoadManager>.Instance.GetSpriteSigle("miniGameCharacters_Dither_multiple", lMiniGame.SpriteName);
+                                // A reused button drops the listener of the earlier visit.
+                                lButton.GetComponent<Button>().onClick.RemoveAllListeners();
                                 lButton.GetComponent<Button>().onClick.AddListener(() =>
                                 {
                                     // The main view is cleared of any enemy model left by an

@@ -71,12 +71,12 @@ namespace Solleren
         private void Update()
         {
 
-            // The typing and countdown run only while this dialog is active. The event is read
-            // fresh from GameManager each frame, not from m_CurrentGameEvent.
+            // The typing and countdown run only while this dialog is active. The event is the
+            // dialog's own, as SwitchStep resolved it, so text typed while connecting completes.
             if (DialogUIController.Instance.gameObject.activeSelf)
             {
 
-                switch (GameManager.Instance.CurrentGameEvent)
+                switch (DialogUIController.Instance.m_CurrentGameEvent)
                 {
                     case GameEvent.DIALOG_FEVER_PREPARE:
                         // While the rewarded video is offered, the typed message is advanced

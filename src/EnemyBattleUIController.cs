@@ -169,7 +169,8 @@ namespace Solleren
             // prompt.
             BaseUIControllerBehaviour<CommonUIController>.Instance.OnHideCommonUIs(CommonUIController.CommonUIType.SCREEN_TAP, true, 0.5f, () => { });
 
-            // An enemy already beaten in an earlier battle is always won without a roll.
+            // An enemy that has already won a battle (IsBattleWin) is beaten without a roll, so
+            // each enemy wins at most once.
             if (!EnemyManager.Enemies[BaseManagerBehaviour<EnemyManager>.Instance.CurretnBattleEnemyKey].IsBattleWin)
             {
                 // Loss happens when a roll from 0 to 100 is above 75 + taps; with 2 taps, rolls of
@@ -268,8 +269,8 @@ namespace Solleren
             HomeUIController.s_FromXp = -1;
             BaseManagerBehaviour<GameManager>.Instance.CurrentCoin += BaseManagerBehaviour<PlayerManager>.Instance.PreviousPlayerData.LoseCoin;
 
-            // Marks the enemy as beaten, so the next battle with it skips the roll and always
-            // wins.
+            // Records the enemy's win, which the books' loss list shows; the next battle with it
+            // skips the roll and the player wins.
             EnemyManager.Enemies[BaseManagerBehaviour<EnemyManager>.Instance.CurretnBattleEnemyKey].IsBattleWin = true;
 
             // The enemy takes the center here, the mirror of the win path.

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace Solleren
@@ -9,7 +10,7 @@ namespace Solleren
         {
             Key = jsonNode["key"].Get<string>();
             Count = int.Parse(jsonNode["count"].Get<string>());
-            InitSpeed = float.Parse(jsonNode["initSpeed"].Get<string>());
+            InitSpeed = float.Parse(jsonNode["initSpeed"].Get<string>(), CultureInfo.InvariantCulture);
             Price = int.Parse(jsonNode["price"].Get<string>());
             Openlimitation = new OpenLimitaionClass(jsonNode["openLimitation"]);
             FileName = jsonNode["fileName"].Get<string>();

@@ -111,6 +111,9 @@ namespace Solleren
                             // Old curves are cleared so a reused clip does not mix the previous
                             // spawn's path with the new one.
                             InstantiateAnimationClip.ClearCurves(); // 애니메이션 커브정보 삭제
+                            // Events stay on a reused clip, so they are cleared too: the one added
+                            // below must fire once per spawn.
+                            InstantiateAnimationClip.events = new AnimationEvent[0];
                         }
 
                         // Landing point is picked in canvas units inside the field bounds; the
@@ -187,6 +190,7 @@ namespace Solleren
                         else
                         {
                             InhaleAnimationClip.ClearCurves(); // 애니메이션 커브정보 삭제
+                            InhaleAnimationClip.events = new AnimationEvent[0];
                         }
 
                         // The path starts from wherever the enemy stands now, so the clip has to
@@ -278,6 +282,7 @@ namespace Solleren
 
         private float m_MoveSpeed;
         private Vector2 m_MoveToPos;
+        private int m_MoveCount;
         /// <summary>
         /// Counts as alive only between spawn start and the inhale; taps and re-enabling depend on
         /// it.
@@ -385,9 +390,8 @@ namespace Solleren
 
             m_MoveSpeed = Random.Range(0.1f, 2f);
 
-            // Facing is chosen by comparing the new target X with the old target X, not with the
-            // current position.
-            float prevRandomPositionX = m_MoveToPos.x;
+            // Facing is chosen by comparing the new target X with the current position.
+            float prevRandomPositionX = EnemyRigidBody.position.x;
             m_MoveToPos = new Vector3(Random.Range(HomeUIController.FeeldAnchors.Min.x, HomeUIController.FeeldAnchors.Max.x),
                 Random.Range(HomeUIController.FeeldAnchors.Min.y, HomeUIController.FeeldAnchors.Max.y), 0f);
 
@@ -401,11 +405,13 @@ namespace Solleren
             }
 
             // Whatever happens, a new target is picked after 3 to 5 s of walking; the check inside
-            // skips this once the enemy leaves the walk states.
+            // skips this once the enemy leaves the walk states, or once a newer target replaced
+            // this one, so only one timer runs per enemy.
+            int lMoveCount = ++m_MoveCount;
             BaseManagerBehaviour<UtilityManager>.Instance.OnInvoke(() =>
             {
-                if (CurrentEnemyAnimation == EnemyManager.EnemyAnimation.WALK_R ||
-                CurrentEnemyAnimation == EnemyManager.EnemyAnimation.WALK_L)
+                if (lMoveCount == m_MoveCount && (CurrentEnemyAnimation == EnemyManager.EnemyAnimation.WALK_R ||
+                CurrentEnemyAnimation == EnemyManager.EnemyAnimation.WALK_L))
                 {
                     InitIMoveParameter();
                 }

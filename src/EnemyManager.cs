@@ -35,12 +35,14 @@ namespace Solleren
 		{
 			base.Awake();
 
+			Enemies.Clear();
 			foreach(JsonNode node in BaseManagerBehaviour<LoadManager>.Instance.GetJson(LoadManager.JsonType.ENEMIES))
 			{
 				EnemyClass enemyClass = new EnemyClass(node);
 				Enemies.Add(enemyClass.Key, enemyClass);
 			}
 			
+			EnemyBuilders.Clear();
 			foreach(JsonNode node in BaseManagerBehaviour<LoadManager>.Instance.GetJson(LoadManager.JsonType.ENEMY_BUILDERS))
 			{
 				EnemyBuilderClass enemyBuilder = new EnemyBuilderClass(node);

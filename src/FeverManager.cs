@@ -102,7 +102,7 @@ namespace Solleren
 		/// <summary>
 		/// public life time
 		/// </summary>
-		public long LifeTime { get { return PlayerPrefs.GetLong("skflt", 0); } set { if(!BaseManagerBehaviour<TutorialManager>.Instance.IsStoreEnded) { return; } if(BaseManagerBehaviour<FeverManager>.Instance.LifeCount >= BaseManagerBehaviour<FeverManager>.Instance.FeverBaseLifeCount || value <= 0) { PlayerPrefs.SetLong("skflt", 0); return; } if(value < 18000000000) { PlayerPrefs.SetLong("skflt", value); } else { int count = (int)(value / 18000000000); if(BaseManagerBehaviour<FeverManager>.Instance.LifeCount + count <= BaseManagerBehaviour<FeverManager>.Instance.FeverBaseLifeCount) { BaseManagerBehaviour<FeverManager>.Instance.LifeCount += count; value -= (count * 18000000000); PlayerPrefs.SetLong("skflt", value); } else { BaseManagerBehaviour<FeverManager>.Instance.LifeCount = BaseManagerBehaviour<FeverManager>.Instance.FeverBaseLifeCount; PlayerPrefs.SetLong("skflt", 0); } } if(tmpLifeTime + 600000000 <= value) { tmpLifeTime = value; PlayerPrefs.Flush(); } } }
+		public long LifeTime { get { return PlayerPrefs.GetLong("skflt", 0); } set { if(!BaseManagerBehaviour<TutorialManager>.Instance.IsStoreEnded) { return; } if(BaseManagerBehaviour<FeverManager>.Instance.LifeCount >= BaseManagerBehaviour<FeverManager>.Instance.FeverBaseLifeCount || value <= 0) { PlayerPrefs.SetLong("skflt", 0); return; } if(value < 18000000000) { PlayerPrefs.SetLong("skflt", value); } else { int count = (int)(value / 18000000000); if(BaseManagerBehaviour<FeverManager>.Instance.LifeCount + count <= BaseManagerBehaviour<FeverManager>.Instance.FeverBaseLifeCount) { BaseManagerBehaviour<FeverManager>.Instance.LifeCount += count; value -= (count * 18000000000); PlayerPrefs.SetLong("skflt", value); } else { BaseManagerBehaviour<FeverManager>.Instance.LifeCount = BaseManagerBehaviour<FeverManager>.Instance.FeverBaseLifeCount; PlayerPrefs.SetLong("skflt", 0); } } if(tmpLifeTime + 600000000 <= value || value < tmpLifeTime) { tmpLifeTime = value; PlayerPrefs.Flush(); } } }
 		private static long tmpLifeTime = 0;
 		
 		/// <summary>
@@ -113,7 +113,7 @@ namespace Solleren
 		/// Cached on first read. The setter only accepts a larger value, so the duration can grow
 		/// but never shrink.
 		/// </summary>
-		public long FeverActiveTime { get { if(s_feverActiveTime < 0) { s_feverActiveTime = PlayerPrefs.GetLong("skfat", 20); } return s_feverActiveTime; } set { if(s_feverActiveTime < value) { PlayerPrefs.SetLong("skfat", value); PlayerPrefs.Flush(); s_feverActiveTime = value; } } }
+		public long FeverActiveTime { get { if(s_feverActiveTime < 0) { s_feverActiveTime = PlayerPrefs.GetLong("skfat", 20); } return s_feverActiveTime; } set { if(FeverActiveTime < value) { PlayerPrefs.SetLong("skfat", value); PlayerPrefs.Flush(); s_feverActiveTime = value; } } }
 		
 		/// <summary>
 		/// static fever base life count
@@ -122,7 +122,7 @@ namespace Solleren
 		/// <summary>
 		/// Same rule as FeverActiveTime: the default is 1, and only an increase is saved.
 		/// </summary>
-		public int FeverBaseLifeCount { get { if(s_FeverBaseLifeCount < 0) { s_FeverBaseLifeCount = PlayerPrefs.GetInt("skfblc", 1); } return s_FeverBaseLifeCount; } set { if(s_FeverBaseLifeCount < value) { PlayerPrefs.SetInt("skfblc", value); PlayerPrefs.Flush(); s_FeverBaseLifeCount = value; } } }
+		public int FeverBaseLifeCount { get { if(s_FeverBaseLifeCount < 0) { s_FeverBaseLifeCount = PlayerPrefs.GetInt("skfblc", 1); } return s_FeverBaseLifeCount; } set { if(FeverBaseLifeCount < value) { PlayerPrefs.SetInt("skfblc", value); PlayerPrefs.Flush(); s_FeverBaseLifeCount = value; } } }
 		#endregion
 	}
 }

@@ -20,9 +20,7 @@ namespace Solleren
         {
             get
             {
-                // The backing field is static, so every GameMaster instance reports the animation
-                // that was last set on any of them.
-                return s_CurrentGameMasterAnimation;
+                return m_CurrentGameMasterAnimation;
             }
             set
             {
@@ -48,7 +46,7 @@ namespace Solleren
                         break;
                 }
 
-                s_CurrentGameMasterAnimation = value;
+                m_CurrentGameMasterAnimation = value;
             }
         }
 
@@ -61,7 +59,7 @@ namespace Solleren
         [SerializeField]
         private RectTransform GameMasterRectTransform;
 
-        private static UIManager.GameMasterAnimation s_CurrentGameMasterAnimation = UIManager.GameMasterAnimation.NONE;
+        private UIManager.GameMasterAnimation m_CurrentGameMasterAnimation = UIManager.GameMasterAnimation.NONE;
 
         #endregion
 

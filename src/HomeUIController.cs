@@ -1113,6 +1113,7 @@ namespace Solleren
             BaseUIControllerBehaviour<HomeUIController>.Instance.FarRectTransform.anchorMin = m_BaseFarAnchors.Min - Vector2.up * BaseUIControllerBehaviour<HomeUIController>.Instance.m_FarMoveRatioY;
             BaseUIControllerBehaviour<HomeUIController>.Instance.FarRectTransform.anchorMax = m_BaseFarAnchors.Max - Vector2.up * BaseUIControllerBehaviour<HomeUIController>.Instance.m_FarMoveRatioY;
             BaseUIControllerBehaviour<HomeUIController>.Instance.FlightRectTransform.anchorMin = m_BaseFlightAnchors.Min - Vector2.up * BaseUIControllerBehaviour<HomeUIController>.Instance.m_FlightMoveRatioY;
+            BaseUIControllerBehaviour<HomeUIController>.Instance.FlightRectTransform.anchorMax = m_BaseFlightAnchors.Max - Vector2.up * BaseUIControllerBehaviour<HomeUIController>.Instance.m_FlightMoveRatioY;
 
             // The builder starts collapsed on Y and scales up in ITweenMoveUpHomeUIComplete.
             BaseUIControllerBehaviour<HomeUIController>.Instance.BuildRectTransform.localScale = new Vector3(1f, 0f, 1f);
@@ -1819,7 +1820,7 @@ namespace Solleren
             }
 
             // _fromCoin follows the running target the same way s_FromXp does. Back-to-back gifts
-            // add up instead of restarting from CurrentCoin. -1 means no count has started yet.
+            // add up instead of restarting from CurrentCoin. -1 means no count is running.
             if (_fromCoin == -1)
             {
                 _fromCoin = BaseManagerBehaviour<GameManager>.Instance.CurrentCoin;
@@ -1847,6 +1848,9 @@ namespace Solleren
             // CurrentCoin is written only when the count tween ends. Until then the display and
             // the stored value can differ.
             BaseManagerBehaviour<GameManager>.Instance.CurrentCoin = coin;
+            // The last running count has ended, so the next one starts from CurrentCoin, which
+            // spending may lower meanwhile.
+            if (coin == _fromCoin) _fromCoin = -1;
             BaseUIControllerBehaviour<HomeUIController>.Instance.StoreBatchImage.gameObject.SetActive(BaseManagerBehaviour<StoreManager>.Instance.IsBuyAbleGoods);
         }
 
@@ -2459,7 +2463,7 @@ namespace Solleren
                     BaseUIControllerBehaviour<HomeUIController>.Instance.UIAnimation.Play("HomeUI@FeeldQuake");
                     break;
                 case HomeUIAnimationType.GRADE_CHANGE:
-                    BaseUIControllerBehaviour<HomeUIController>.Instance.UIAnimation["HomeUI@FeeldQuake"].layer = 5;
+                    BaseUIControllerBehaviour<HomeUIController>.Instance.UIAnimation["HomeUI@GradeChange"].layer = 5;
                     BaseUIControllerBehaviour<HomeUIController>.Instance.UIAnimation.Play("HomeUI@GradeChange");
                     break;
                 default:

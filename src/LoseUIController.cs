@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -72,8 +73,9 @@ namespace Solleren
 
             int riceBowlCount = BaseManagerBehaviour<LoadManager>.Instance.GetJson(LoadManager.JsonType.RICE_BOWLS)[BaseManagerBehaviour<PlayerManager>.Instance.CurrentPlayerData.Key].Count;
 
-            // With no bowls the array stays as it was (null on first use), and
-            // OnAnimationLoseUIInComplete skips straight to completion.
+            // With no bowls the array is cleared, and OnAnimationLoseUIInComplete skips straight
+            // to completion.
+            LoseUIController.Instance.m_RiceBowls = null;
             if (riceBowlCount > 0) {
                 LoseUIController.Instance.m_RiceBowls = new RiceBowlClass[riceBowlCount];
 
@@ -338,10 +340,9 @@ namespace Solleren
 					RiceSize = 2200;
 				}
 
-				// float.Parse follows the current culture, so a "0.5" anchor can fail or misread
-				// where the decimal sign is a comma.
-				AnchoredX = float.Parse (jsonNode ["anchorX"].Get<string> ());
-				AnchoredY = float.Parse (jsonNode ["anchorY"].Get<string> ());
+				// The data writes a decimal point whatever the device's culture.
+				AnchoredX = float.Parse (jsonNode ["anchorX"].Get<string> (), CultureInfo.InvariantCulture);
+				AnchoredY = float.Parse (jsonNode ["anchorY"].Get<string> (), CultureInfo.InvariantCulture);
 			}
 		}
 	}

@@ -232,7 +232,7 @@ namespace Solleren
 
                 if (randomValue == 1)
                 {
-                    MiniGame2UIController.s_CriticalPlayerInts[0] = UnityEngine.Random.Range(0, 31);
+                    MiniGame2UIController.s_CriticalPlayerInts[0] = UnityEngine.Random.Range(0, 30);
                     // When both slots hold the same index, only one player becomes critical.
                     MiniGame2UIController.s_CriticalPlayerInts[1] = MiniGame2UIController.s_CriticalPlayerInts[0];
                 }

@@ -78,7 +78,8 @@ namespace Solleren
                 }
 
                 // 保存処理
-                if (tmpLifeTime + 600000000L <= value) {
+                // A life added sets the time back, so the flush mark follows it down.
+                if (tmpLifeTime + 600000000L <= value || value < tmpLifeTime) {
                     tmpLifeTime = value;
                     PlayerPrefs.Flush();
                 }
@@ -161,10 +162,11 @@ namespace Solleren
             base.Awake();
 
             // dictionary にゲームを格納
+            MiniGames.Clear ();
             foreach (JsonNode item in LoadManager.Instance.GetJson(LoadManager.JsonType.MINIGAMES)) {
                 MiniGameClass node = new MiniGameClass (item);
-                // Duplicate keys in the MINIGAMES JSON throw on Add, and a second Awake would
-                // throw as well because the dictionary is static.
+                // Duplicate keys in the MINIGAMES JSON throw on Add. The dictionary is static, so
+                // it is cleared first for a second Awake.
                 MiniGames.Add (node.Key, node);
             }
 

@@ -60,8 +60,8 @@ namespace Solleren
                         // position.
                         m_PlayerAnimation.Stop();
                         // A random start offset within one walk cycle keeps several walkers from
-                        // stepping in sync.
-                        m_PlayerAnimator.Play("Walk",   0, UnityEngine.Random.Range(0, walkTime));
+                        // stepping in sync. Play takes it as a fraction of the cycle.
+                        m_PlayerAnimator.Play("Walk",   0, walkTime > 0f ? UnityEngine.Random.Range(0, walkTime) / walkTime : 0f);
                     }
                     break;
 

@@ -15,8 +15,7 @@ namespace Solleren {
 		}
 
 		/// <summary>
-		/// Static, so Awake adds keys to the same dictionary each time; a second load of the same
-		/// items would throw on the repeated key.
+		/// Static, so Awake clears it before adding the items; a second load starts afresh.
 		/// </summary>
 		public static Dictionary<string,ExItemClass> ExItems = new Dictionary<string, ExItemClass>();
 
@@ -34,6 +33,7 @@ namespace Solleren {
 			base.Awake ();
 
 			//ExItem初期化
+			ExItems.Clear();
 			foreach(JsonNode node in LoadManager.Instance.GetJson(LoadManager.JsonType.EX_ITEMS)){
 				ExItemClass item = new ExItemClass(node);
 				ExItems.Add(item.Key, item);

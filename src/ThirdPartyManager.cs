@@ -541,8 +541,8 @@ namespace Solleren
 
         public void AnalyticsMovieAd(string type)
         {
-            // This event name has a space in it: "Movie Ad_" followed by Fever or MiniGame.
-            FirebaseAnalytics.LogEvent("Movie Ad_" + type, 
+            // "MovieAd_" followed by Fever or MiniGame: event names take no spaces.
+            FirebaseAnalytics.LogEvent("MovieAd_" + type, 
                                        new Parameter[]
                                        {
                                            new Parameter(FirebaseAnalytics.ParameterValue, type),

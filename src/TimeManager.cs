@@ -14,6 +14,9 @@ namespace Solleren
 		protected override void Awake()
 		{
 			base.Awake();
+			// The device mark starts with the real-time mark (0, at start-up), so the drift check
+			// holds before any network time resets both.
+			LoadStartDeviceTimeSinceStartUp = System.DateTime.Now.AddSeconds(-Time.realtimeSinceStartup);
 		}
 
 		IEnumerator OnApplicationPause(bool isPause)
@@ -142,13 +145,13 @@ namespace Solleren
 			// lines below.
 			Instance.LoadStartRealTimeSinceStartUp = Time.realtimeSinceStartup;
 			Instance.LoadStartDeviceTimeSinceStartUp = System.DateTime.Now;
-			if(www.isDone && www.error == null && www.text.IndexOf("timestamp") >= 0)
+			// An answer without a readable time falls back to the device clock as a failed one does.
+			long rawTime;
+			if(www.isDone && www.error == null && www.text.IndexOf("timestamp") >= 0 && long.TryParse(Regex.Match(www.text, @"(?<=\btime=\x22)[^\x22]*").Value, out rawTime))
 			{
-				string rawTime = Regex.Match(www.text, @"(?<=\btime=\x22)[^\x22]*").Value;
-
 				// The time value is in microseconds since 1970, so dividing by 1000 gives
 				// milliseconds. For example, 1,000,000 becomes 1000 ms.
-				double miliseconds = System.Convert.ToInt64(rawTime) / 1000.0;
+				double miliseconds = rawTime / 1000.0;
 				long networkUtcTime = new System.DateTime(1970, 1, 1).AddMilliseconds(miliseconds).ToLocalTime().Ticks;
 				Instance.WakeUpTime = networkUtcTime - (long)(RealTimeSinceLoadStartReal * 10000000);
 
@@ -160,6 +163,7 @@ namespace Solleren
 
 				action(true);
 			}
+			www.Dispose();
 		}
 	}
 }

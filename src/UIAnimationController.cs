@@ -9,10 +9,9 @@ namespace Solleren {
         private RawImage TargetRawImage;
 
         /// <summary>
-        /// Static, so every instance shares one offset and advances it once per instance each
-        /// frame.
+        /// Each instance scrolls by its own offset, once a frame.
         /// </summary>
-        private static float _RotateTime = 0;
+        private float _RotateTime = 0;
 
         void Update() {
             _RotateTime += Time.deltaTime;

@@ -191,6 +191,10 @@ namespace Solleren
                             break;
 
                         case GameEvent.STORE:
+                        case GameEvent.STORE_MINIGAME:
+                        case GameEvent.STORE_ENEMY:
+                        case GameEvent.STORE_ENEMY_COUNT:
+                        case GameEvent.STORE_EX_ITEM:
                             UIManager.Instance.StoreUIParent.gameObject.SetActive(false);
                             break;
 
@@ -1013,9 +1017,8 @@ namespace Solleren
             hash.Add("time", time);
             hash.Add("count", count);
 
-            // Every leg tweens from Vector2.zero rather than from the stored "from". The button
-            // therefore jumps back to the zero anchored position at the start of each leg.
-            iTween.ValueTo(this.m_UnClickButtonRectTransform.gameObject, iTween.Hash("from", Vector2.zero, "to", to, "time", time, "easetype", iTween.EaseType.linear, "looptype", iTween.LoopType.none, "onupdate", nameof(this.ITweenUnClickButtonUpdate), "onupdatetarget", UIManager.Instance.gameObject, "oncomplete", nameof(this.ITweenUnClickButtonAnimation), "oncompletetarget", UIManager.Instance.gameObject, "oncompleteparams", hash));
+            // Every leg tweens from the stored "from", the start worked out above.
+            iTween.ValueTo(this.m_UnClickButtonRectTransform.gameObject, iTween.Hash("from", from, "to", to, "time", time, "easetype", iTween.EaseType.linear, "looptype", iTween.LoopType.none, "onupdate", nameof(this.ITweenUnClickButtonUpdate), "onupdatetarget", UIManager.Instance.gameObject, "oncomplete", nameof(this.ITweenUnClickButtonAnimation), "oncompletetarget", UIManager.Instance.gameObject, "oncompleteparams", hash));
         }
 
         private void ITweenUnClickButtonUpdate(Vector2 value)

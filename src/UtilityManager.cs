@@ -193,11 +193,13 @@ namespace Solleren
                 // reported as a connection error.
                 if (www.error == null)
                 {
+                    www.Dispose();
                     action(true, ErrorType.NONE);
                     yield break;
                 }
                 else
                 {
+                    www.Dispose();
                     action(false, ErrorType.INTERNET_CONNECTION_ERROR);
                 }
             }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Solleren;
 using UnityEngine;
 using Xunit;
@@ -32,6 +33,23 @@ namespace Game.Tests
                 Assert.True(Known(enemy.Openlimitation), enemy.Key);
             foreach (EnemyBuilderClass builder in EnemyManager.EnemyBuilders.Values)
                 Assert.True(Known(builder.Openlimitation), builder.Key);
+        }
+
+        [Fact]
+        public void DecimalsReadTheSameWhereTheDeviceWritesACommaForThem()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var builder = new EnemyBuilderClass(JsonNode.Parse("{\"key\": \"enemyBuilderTest\", \"count\": \"10\", \"initSpeed\": \"2.5\", \"price\": \"100\", " +
+                    "\"openLimitation\": {\"miniGameKey\": \"none\", \"clearCount\": \"0\"}, \"fileName\": \"enemyBuilder1\"}"));
+                Assert.Equal(2.5f, builder.InitSpeed);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         static bool Known(OpenLimitaionClass limitation) =>

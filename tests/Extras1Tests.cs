@@ -19,7 +19,8 @@ namespace Game.Tests
         [Fact]
         public void TheBooksPageThroughOwnedCharactersAndTellTheLosses()
         {
-            var saved = HostRun.After("skcx", "150", "miniGame2", "True", "enemy1skis", "True", "enemy1skibw", "True");
+            // The XP passed the second form's range at once, so the first and third forms are owned.
+            var saved = HostRun.After("skcx", "600", "miniGame2", "True", "enemy1skis", "True", "enemy1skibw", "True");
             HostRun run = HostRun.Start(Extras1.HomeOthersOpen + "tap HomeUIController.OnClickBooks\nwait 4\nscreen\n" +
                 "tap BooksUIController.OnClicknChracterScrollNext\nwait 3\nscreen\n" +
                 // The loss list: the second mini-game, then the first enemy (after the four mini-games).
@@ -29,7 +30,7 @@ namespace Game.Tests
 
             Assert.Contains("event BOOKS_CHARACTER", screens[0]);
             Assert.Contains("DescriptionText: Form 1.", screens[0]);
-            Assert.Contains("DescriptionText: Form 2.", screens[1]);
+            Assert.Contains("DescriptionText: Form 3.", screens[1]);
             Assert.Contains("event BOOKS_LOSE", screens[2]);
             Assert.Contains("LoseReasonText: Lost to: a spinning tail", screens[2]);
             Assert.Contains("LoseDescriptionText: A proud", screens[2]);

@@ -23,6 +23,7 @@ namespace Game.Tests
             Assert.Contains("event DIALOG_FEVER_PREPARE", screens[0]);
             Assert.Contains("YesText: Watch", screens[0]);
             Assert.Contains("[AdMob] rewarded video shown", run.Output);
+            Assert.Contains("[Analytics] MovieAd_Fever", run.Output);
             Assert.Contains("event HOME", screens[1]);
             Assert.Contains("FeverBatchImage/Count: 1", screens[1]);
             // The life starts the fever; its enemies come far past the builder's cap of 10.

@@ -49,6 +49,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACoinCountStartsFromTheSavedCoinsOnceTheCountBeforeHasEnded()
+        {
+            // The title's switch opens HOME's parent, whose header text counts.
+            for (int i = 0; i < 30 && !(GameManager.Instance.CurrentGameEvent == GameEvent.TITLE && HomeUIController.Instance.gameObject.activeInHierarchy); i++)
+                m_Scene.Run(1);
+            GameManager game = GameManager.Instance;
+            game.CurrentCoin = 100;
+            HomeUIController.Instance.AddHomeUICoinValueText(10, 0.1f);
+            m_Scene.Run(0.5);
+            Assert.Equal(110, game.CurrentCoin);
+
+            // A mini-game win adds its coins to the saved ones directly, as before the ending.
+            game.CurrentCoin += 50;
+            HomeUIController.Instance.AddHomeUICoinValueText(10, 0.1f);
+            m_Scene.Run(0.5);
+            Assert.Equal(170, game.CurrentCoin);
+        }
+
+        [Fact]
         public void ASwitchThatNeverCompletesEndsInTheScriptErrorDialogWhoseButtonGoesToTheTitle()
         {
             // The start-up reaches the title in about 6 s, later on a loaded machine.

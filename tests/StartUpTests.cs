@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Game.Tests
@@ -34,6 +38,32 @@ namespace Game.Tests
             Assert.Contains("event TITLE", run.Screens.Last());
             // An hour away refills two mini-game lives (one each 30 minutes).
             Assert.Equal(2, run.Int("skmglc"));
+        }
+
+        [Fact]
+        public void AnAnswerWithoutATimeFallsBackToTheDeviceClock()
+        {
+            // A server that answers every request with a timestamp element but no time in it.
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Task.Run(async () =>
+            {
+                while (true)
+                {
+                    using (TcpClient client = await listener.AcceptTcpClientAsync())
+                    using (NetworkStream stream = client.GetStream())
+                    {
+                        await stream.ReadAsync(new byte[4096]);
+                        byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 12\r\nConnection: close\r\n\r\n<timestamp/>");
+                        await stream.WriteAsync(answer);
+                    }
+                }
+            });
+            var server = new Dictionary<string, string> { { "GAME_WWW_HOST", "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port } };
+            HostRun run = HostRun.Start("wait 6\nscreen\nquit\n", HostRun.After(), server);
+            listener.Stop();
+
+            Assert.Contains("event TITLE", run.Screens.Last());
         }
 
         [Fact]
