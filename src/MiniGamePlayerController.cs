@@ -61,7 +61,7 @@ namespace Solleren
                         m_PlayerAnimation.Stop();
                         // A random start offset within one walk cycle keeps several walkers from
                         // stepping in sync. Play takes it as a fraction of the cycle.
-                        m_PlayerAnimator.Play("Walk",   0, walkTime > 0f ? UnityEngine.Random.Range(0, walkTime) / walkTime : 0f);
+                        m_PlayerAnimator.Play("Walk",   0, walkTime > 0f ? UnityEngine.Random.Range(0f, 1f) : 0f);
                     }
                     break;
 
