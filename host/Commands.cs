@@ -20,7 +20,14 @@ namespace Host
         public bool Paused { get; private set; }
 
         /// <summary>Whether the next command may run (no wait is pending).</summary>
-        public bool Ready(double now) => now >= m_WaitUntil;
+        public bool Ready() => Clock >= m_WaitUntil;
+
+        /// <summary>
+        /// A wait counts the game's time, so frames slowed by a busy machine do not cut it short;
+        /// while paused no frame runs, and it counts the real time. Pause and resume change the
+        /// clock, so they end the wait (over by then) that was counted on the other.
+        /// </summary>
+        double Clock => Paused ? Time.realtimeSinceStartup : Time.unscaledTime;
 
         static void Say(string line) => Debug.Log("[Host] " + line);
 
@@ -46,17 +53,19 @@ namespace Host
                         TouchObject(words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
                         break;
                     case "wait" when words.Length == 2:
-                        m_WaitUntil = Time.realtimeSinceStartup + double.Parse(words[1], CultureInfo.InvariantCulture);
+                        m_WaitUntil = Clock + double.Parse(words[1], CultureInfo.InvariantCulture);
                         break;
                     case "key" when words.Length == 2 && words[1] == "escape":
                         Input.SimulateKey(KeyCode.Escape);
                         break;
                     case "pause":
                         Paused = true;
+                        m_WaitUntil = 0;
                         Engine.Pause(true);
                         break;
                     case "resume":
                         Paused = false;
+                        m_WaitUntil = 0;
                         Engine.Pause(false);
                         break;
                     case "answer" when words.Length == 2 && (words[1] == "yes" || words[1] == "no"):

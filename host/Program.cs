@@ -55,9 +55,9 @@ namespace Host
                     nextFrame = now;
 
                 // Commands run between frames; a wait holds the next command back.
-                while (commands.Ready(now) && lines.TryTake(out string command))
+                while (commands.Ready() && lines.TryTake(out string command))
                     commands.Run(command.Trim());
-                if (lines.IsCompleted && commands.Ready(now))
+                if (lines.IsCompleted && commands.Ready())
                     break;
 
                 double sleep = nextFrame - clock.Elapsed.TotalSeconds;

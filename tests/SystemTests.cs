@@ -21,7 +21,9 @@ namespace Game.Tests
             HostRun run = HostRun.Start(
                 "wait 8\ntap ScreenTapButton\nwait 6\ntouch enemy1\nwait 0.4\ntouch enemy1\nwait 8.5\ntap ScreenTapButton\n" +
                 "wait 4\ntap CommonUIController.OnClickBack\nwait 5\ntap TalkUIController.OnClickNext\nwait 5\ntap TalkUIController.OnClickNext\n" +
-                "wait 8\nscreen\ntap YesButton\nwait 12\nscreen\nquit\n", saved);
+                "wait 8\nscreen\ntap YesButton\nwait 12\nscreen\nquit\n", saved,
+                // Seeded, so that no touch rolls the rare battle.
+                new Dictionary<string, string> { { "GAME_RANDOM_SEED", "1" } });
             List<string> screens = run.Screens;
 
             Assert.Contains("event DIALOG_APP_REVIEW", screens[0]);
